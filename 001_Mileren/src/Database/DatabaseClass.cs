@@ -1,0 +1,96 @@
+using PCLStorage;
+using SQLite;
+using System;
+using System.Linq;
+namespace Mileren.Database
+{
+    /// <summary>
+    /// Synchronous SQLite connection that also holds an async connection to the same file path,
+    /// used only for the table check.
+    /// </summary>
+    public class DatabaseClass : SQLiteConnection
+    {
+        private SQLiteAsyncConnection _asyncConn;
+
+        public DatabaseClass(string DBName) : base(GetDatabasePath(DBName))
+        {
+            _asyncConn = new SQLiteAsyncConnection(GetDatabasePath(DBName));
+        }
+
+        public new void CreateTable<T>()
+        {
+            try
+            {
+                base.CreateTable<T>();
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+
+        /// <summary>
+        /// Any exception is caught here and 0 is returned, the same result as inserting no rows.
+        /// </summary>
+        public new int Insert(object entity)
+        {
+            try
+            {
+                int n = base.Insert(entity);
+                return n;
+            }
+            catch (Exception ex)
+            {
+
+            }
+            return 0;
+        }
+
+        public new int CreateTable(Type type)
+        {
+            try
+            {
+                return base.CreateTable(type);
+            }
+            catch (Exception ex)
+            {
+
+            }
+            return 0;
+        }
+
+        public async System.Threading.Tasks.Task<bool> IsTableAvailable<T>()
+        {
+            try
+            {
+                // Counting rows forces a query, so a missing table raises SQLiteException here.
+                await _asyncConn.Table<T>().CountAsync();
+                return true;
+            }
+            catch (SQLiteException ex)
+            {
+                // Only a "no such table" message counts as absent; any other SQLite error is
+                // rethrown.
+                if (ex.Message.Contains("no such table"))
+                    return false;
+
+                throw ex;
+            }
+        }
+
+        #region DatabaseMethods
+
+        public static string GetDatabasePath(string sqliteFilename)
+        {
+            // The file always sits in the app's local storage folder, so the same name maps to the
+            // same file.
+            IFolder folder = FileSystem.Current.LocalStorage;
+
+            string dbFilePath = PortablePath.Combine(folder.Path, sqliteFilename);
+            return dbFilePath;
+        }
+
+        #endregion
+    }
+}

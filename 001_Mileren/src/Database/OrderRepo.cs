@@ -1,0 +1,14 @@
+using Mileren.Models;
+using Mileren.Other;
+using SQLite;
+
+namespace Mileren.Database
+{
+    public class OrderRepo<Order> : DatabaseClass
+    {
+        public OrderRepo(string databaseName)
+            : base(databaseName)
+        {
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Mileren.Custom;
+using Mileren.ViewModels;
+using Mileren.Models;
+using Mileren.Enums;
+
+namespace Mileren.Pages.Reports.Ageing
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AgeingSummaryScreen : ContentPage
+    {
+        AgeingSummaryViewModel listData;
+
+        public AgeingSummaryScreen(SummaryModel _SummaryModel)
+        {
+            InitializeComponent();
+
+            if (_SummaryModel != null && _SummaryModel.ReceivableDueStatus != ReceivableDueStatus.NONE)
+                this.Title = Resx.AppResources.Lbl_ReceivablesDue;
+
+            BindingContext = listData = new AgeingSummaryViewModel(false, _SummaryModel);
+
+            listView.ItemSelected += OnItemSelected;
+        }
+
+        void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            if (e.SelectedItem == null) return;
+
+            // The row is mutated in place, so the filter fields stay on the item in SummaryData.
+            var temp = e.SelectedItem as SummaryModel;
+            temp.FilterType = listData.CurrFilter;
+            temp.ComboSelectedItem = listData.ComboSelectedItem;
+
+            // Stage 1 drills into stage 2: the tapped row's Name becomes its DueDate, and the
+            // customer filter picks the customer screen over the due-date screen.
+            if (listData.summaryModel != null && listData.summaryModel.ReceivableDueStatus == ReceivableDueStatus.STAGE_1)
+            {
+                temp.ReceivableDueStatus = ReceivableDueStatus.STAGE_2;
+                temp.DueDate = temp.Name;
+
+                // The selected combo item's Name narrows the next screen to that product line or
+                // city; ComboSelectedItem must be set whenever one of these filters is active.
+                if (listData.CurrFilter == ReportFilterType.ProductLine)
+                    temp.ProductLine = listData.ComboSelectedItem.Name;
+                else if (listData.CurrFilter == ReportFilterType.City)
+                    temp.City = listData.ComboSelectedItem.Name;
+
+                if (listData.CurrFilter == ReportFilterType.Customer)
+                    Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(temp));
+                else
+                    Application.Current.MainPage.Navigation.PushAsync(new AgeingDueSummaryScreen(temp));
+            }
+            else if (listData.isCustomer || listData.CurrFilter == ReportFilterType.Customer)
+            {
+                Application.Current.MainPage.Navigation.PushAsync(new AgeingDetailsScreen(temp));
+            }
+            else
+            {
+                if (listData.CurrFilter == ReportFilterType.ProductLine)
+                    temp.ProductLine = listData.ComboSelectedItem.Name;
+                else if (listData.CurrFilter == ReportFilterType.City)
+                    temp.City = listData.ComboSelectedItem.Name;
+
+                Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(temp));
+            }
+
+            // Clearing the selection lets the same row be tapped again; ItemSelected fires again
+            // with a null item, which the guard above ignores.
+            listView.SelectedItem = null;
+        }
+
+        void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            listView.BeginRefresh();
+
+            if (string.IsNullOrWhiteSpace(e.NewTextValue))
+                listView.ItemsSource = listData.SummaryData;
+            else
+                listView.ItemsSource = listData.SummaryData.Where(i => i.Name.ToLower().Contains(e.NewTextValue.ToLower()));
+
+            listView.EndRefresh();
+        }
+    }
+}
