@@ -11,40 +11,15 @@ namespace Mileren.Database
   /// Wrapper over one SQLite connection. Every call takes the static lock so the whole process
   /// works the database one call at a time.
   /// </summary>
-  public class DatabaseClass
+  partial class DatabaseClass
   {
     public const string DB_NAME = "Mileren";
     /// <summary>
     /// The lock is static, so it is shared across all instances and all database names.
     /// </summary>
     private static readonly object locker = new object();
-    private readonly string DatabaseName;
-    private readonly SQLiteConnection connection;
-
-    private ISQLite SQLite
-    {
-      // The platform service is resolved on each access.
-      get { return DependencyService.Get<ISQLite>(); }
-    }
-
-    public DatabaseClass(string databaseName)
-    {
-      DatabaseName = databaseName;
-      connection = SQLite.GetConnection(DatabaseName);
-    }
-
-    public void CreateTable<T>()
-    {
-      lock (locker)
-      {
-        connection.CreateTable<T>(CreateFlags.None);
-      }
-    }
-
-    public long GetSize()
-    {
-      return SQLite.GetSize(DatabaseName);
-    }
+    // The connection is this object; typed as SQLiteConnection so calls reach the base members, not the ones hidden here.
+    private SQLiteConnection connection => this;
 
     public int SaveItem<T>(T item)
     {
@@ -94,7 +69,7 @@ namespace Mileren.Database
       }
     }
 
-    public IEnumerable<T> Query<T>(string query, object[] args) where T : new()
+    public new IEnumerable<T> Query<T>(string query, params object[] args) where T : new()
     {
       lock (locker)
       {
@@ -157,7 +132,7 @@ namespace Mileren.Database
       }
     }
 
-    public int DeleteAll<T>()
+    public new int DeleteAll<T>()
     {
       lock (locker)
       {

@@ -8,7 +8,7 @@ namespace Mileren.Database
     /// Synchronous SQLite connection that also holds an async connection to the same file path,
     /// used only for the table check.
     /// </summary>
-    public class DatabaseClass : SQLiteConnection
+    public partial class DatabaseClass : SQLiteConnection
     {
         private SQLiteAsyncConnection _asyncConn;
 
@@ -21,7 +21,7 @@ namespace Mileren.Database
         {
             try
             {
-                base.CreateTable<T>();
+                lock (locker) { base.CreateTable<T>(); }
             }
             catch (Exception ex)
             {
@@ -51,7 +51,7 @@ namespace Mileren.Database
         {
             try
             {
-                return base.CreateTable(type);
+                return (int)base.CreateTable(type);
             }
             catch (Exception ex)
             {
@@ -60,7 +60,7 @@ namespace Mileren.Database
             return 0;
         }
 
-        public async System.Threading.Tasks.Task<bool> IsTableAvailable<T>()
+        public async System.Threading.Tasks.Task<bool> IsTableAvailable<T>() where T : new()
         {
             try
             {

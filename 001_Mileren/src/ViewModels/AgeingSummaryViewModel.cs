@@ -54,18 +54,18 @@ namespace Mileren.ViewModels
                 return;
             }
 
-            // A null model, NORMAL or STAGE_1 starts from the login user's default filter. Any
+            // A null model, NONE or STAGE_1 starts from the login user's default filter. Any
             // other status keeps the filter carried in by the caller and hides the dropdown.
-            if (summaryModel == null || summaryModel.ReceivableDueStatus == ReceivableDueStatus.NORMAL || summaryModel.ReceivableDueStatus == ReceivableDueStatus.STAGE_1)
+            if (summaryModel == null || summaryModel.ReceivableDueStatus == ReceivableDueStatus.NONE || summaryModel.ReceivableDueStatus == ReceivableDueStatus.STAGE_1)
             {
                 if(summaryModel != null && summaryModel.ReceivableDueStatus == ReceivableDueStatus.STAGE_1)
                 {
                     HeadTitle = AppResources.Lbl_OverDueAsOn;
                 }
 
-                // Agents get the product-line filter and so a dropdown to pick from. Every other
+                // Admins get the product-line filter and so a dropdown to pick from. Every other
                 // user type starts grouped by agent.
-                CurrFilter = LoginUserType == UserType.AGENT ? ReportFilterType.Product : ReportFilterType.Agent;
+                CurrFilter = LoginUserType == UserType.ADMIN ? ReportFilterType.Product : ReportFilterType.Agent;
                 IsDropdownVisible = CurrFilter == ReportFilterType.Product;
             }
             else
@@ -97,7 +97,7 @@ namespace Mileren.ViewModels
             DropdownList = new ObservableCollection<NameValueModel>(AgeingTable.GetDropdownData(db, LoginUserType, CurrFilter, LoginProductLine));
             // For these cases the first dropdown entry is selected automatically. Setting
             // ComboSelectedItem then triggers the summary load.
-            if (LoginUserType == UserType.AGENT || CurrFilter == ReportFilterType.City || CurrFilter == ReportFilterType.SalesPerson2)
+            if (LoginUserType == UserType.ADMIN || CurrFilter == ReportFilterType.City || CurrFilter == ReportFilterType.SalesPerson2)
             {
                 ComboInitialSelectedValue = DropdownList.Count() > 0 ? DropdownList[0].Name : string.Empty;
                 // An empty dropdown list leaves nothing to filter by, so the total is shown as

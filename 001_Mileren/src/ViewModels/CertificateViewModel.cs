@@ -1,6 +1,5 @@
 using Mileren.Models;
 using Mileren.Other;
-using Mileren.Pages.HomeScreen;
 using Mileren.Resx;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;

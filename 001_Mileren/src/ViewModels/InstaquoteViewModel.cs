@@ -16,7 +16,6 @@ using Mileren.WebService;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Mileren.Resx;
-using Mileren.Pages.CustomMessages;
 using System.Globalization;
 using Mileren.Pages.Other;
 

@@ -43,7 +43,7 @@ namespace Mileren.ViewModels
             }
             else
             {
-                CurrFilter = LoginUserType == UserType.REP ? ReportFilterType.Product : ReportFilterType.Agent;
+                CurrFilter = LoginUserType == UserType.ADMIN ? ReportFilterType.Product : ReportFilterType.Agent;
                 IsDropdownVisible = CurrFilter == ReportFilterType.Product;
                 DropdownList = new ObservableCollection<NameValueModel>();
                 if (IsDropdownVisible)
@@ -63,7 +63,7 @@ namespace Mileren.ViewModels
         private void PrepareDropdownData()
         {
             DropdownList = new ObservableCollection<NameValueModel>(OrderTable.GetDropdownData(db, LoginUserType, CurrFilter, LoginProductLine));
-            if (LoginUserType == UserType.REP || CurrFilter == ReportFilterType.City || CurrFilter == ReportFilterType.SalesPerson2)
+            if (LoginUserType == UserType.ADMIN || CurrFilter == ReportFilterType.City || CurrFilter == ReportFilterType.SalesPerson2)
             {
                 ComboInitialSelectedValue = DropdownList.Count() > 0 ? DropdownList[0].Name : string.Empty;
                 if (string.IsNullOrEmpty(ComboInitialSelectedValue))

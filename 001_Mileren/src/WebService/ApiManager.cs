@@ -48,7 +48,7 @@ namespace Mileren.WebService
             HttpClient client = GetHttpClient();
             try
             {
-                HttpResponseMessage response = await client.PostAsync(BASE_URL + Url, stringContent);
+                HttpResponseMessage response = await client.PostAsync((Environment.GetEnvironmentVariable("MILEREN_API_URL") ?? BASE_URL) + Url, stringContent);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string jsonResult = await response.Content.ReadAsStringAsync();

@@ -18,5 +18,6 @@ namespace Mileren.WebService
         public List<Costs> Cost{ get; set; }
         public List<AvailableStock> Availablestock{ get; set; }
         public List<Notification> Notification{ get; set; }
+        public List<ZipFiles> ZipFiles { get; set; }
     }
 }

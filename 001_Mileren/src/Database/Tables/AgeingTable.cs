@@ -42,7 +42,7 @@ namespace Mileren.Database.Tables
         {
             if (CurrFilter == ReportFilterType.Product)
             {
-                if (LoginUserType != UserType.SALES_HEAD) { return null; }
+                if (LoginUserType != UserType.ADMIN) { return null; }
                 string query = "SELECT id AS Id , product_line AS Name FROM " + AgeingTableObj + " GROUP BY Name ORDER BY Name";
                 return db.Query<NameValueModel>(query); 
             }
@@ -73,7 +73,7 @@ namespace Mileren.Database.Tables
                 {
                     AndPred = DatabaseUtils.AndExpression(AndPred, DatabaseUtils.equalsString(DatabaseUtils.dotMergeAgeingTable("product_line"), LoginProductLine));
                 }
-                else if (LoginUserType != UserType.SALES_HEAD)
+                else if (LoginUserType != UserType.ADMIN)
                 {
                     var allCodes = (from x in db.GetItems<SalesPerson>(x => x.sales_pers != null && x.group_code == summaryModel.SalesPerson) select x.sales_pers);
                     if (LoginUserType == UserType.SALES_PERSON)

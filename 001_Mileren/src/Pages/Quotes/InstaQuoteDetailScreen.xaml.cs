@@ -106,7 +106,7 @@ namespace Mileren.Pages.Quotes
             }
             catch (Exception ex)
             {
-                Other.UtilsExceptionLogger.LogException(ex);
+                Mileren.Other.UtilsExceptionLogger.LogException(ex);
             }
 
             return userName;
@@ -128,7 +128,7 @@ namespace Mileren.Pages.Quotes
             }
             else
             {
-                Other.UtilsFunctions.ShareFileViaOtherApp(FilePath, "SHARE", null);
+                Mileren.Other.UtilsFunctions.ShareFileViaOtherApp(FilePath, "SHARE", null);
             }
         }
 

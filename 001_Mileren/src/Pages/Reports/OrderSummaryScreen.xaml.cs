@@ -44,7 +44,7 @@ namespace Mileren.Pages.Reports
                 Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new DetailsScreen(model));
             else
             {
-                if (listData.CurrFilter == ReportFilterType.ProductLine)
+                if (listData.CurrFilter == ReportFilterType.Product)
                     model.ProductLine = listData.ComboSelectedItem.Name;
                 else if (listData.CurrFilter == ReportFilterType.City)
                     model.City = listData.ComboSelectedItem.Name;

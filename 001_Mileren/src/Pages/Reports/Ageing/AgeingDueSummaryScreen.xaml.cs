@@ -42,7 +42,7 @@ namespace Mileren.Pages.Reports.Ageing
                                    // whatever stage the parent summary had.
                                    _obj.ReceivableDueStatus = ReceivableDueStatus.STAGE_3;
 
-            if (this.listData.CurrFilter == ReportFilterType.ProductLine)
+            if (this.listData.CurrFilter == ReportFilterType.Product)
                 _obj.ProductLine = this.listData.summaryModel.ComboSelectedItem.Name;
             else if (this.listData.CurrFilter == ReportFilterType.City)
                 _obj.City = this.listData.summaryModel.ComboSelectedItem.Name;

@@ -46,7 +46,7 @@ namespace Mileren.Pages.Reports.Ageing
 
                 // The selected combo item's Name narrows the next screen to that product line or
                 // city; ComboSelectedItem must be set whenever one of these filters is active.
-                if (listData.CurrFilter == ReportFilterType.ProductLine)
+                if (listData.CurrFilter == ReportFilterType.Product)
                     temp.ProductLine = listData.ComboSelectedItem.Name;
                 else if (listData.CurrFilter == ReportFilterType.City)
                     temp.City = listData.ComboSelectedItem.Name;
@@ -62,7 +62,7 @@ namespace Mileren.Pages.Reports.Ageing
             }
             else
             {
-                if (listData.CurrFilter == ReportFilterType.ProductLine)
+                if (listData.CurrFilter == ReportFilterType.Product)
                     temp.ProductLine = listData.ComboSelectedItem.Name;
                 else if (listData.CurrFilter == ReportFilterType.City)
                     temp.City = listData.ComboSelectedItem.Name;

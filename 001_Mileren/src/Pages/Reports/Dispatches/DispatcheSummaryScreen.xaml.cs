@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using Mileren.Resx;
 using Mileren.ViewModels;
 using Mileren.Enums;
-using Mileren.Helpers;
 using Mileren.Models;
 
 namespace Mileren.Pages.Reports.Dispatches
@@ -46,7 +45,7 @@ namespace Mileren.Pages.Reports.Dispatches
             else
             {
                 // Navigate to Customer Screen.
-                if (listData.CurrFilter == ReportFilterType.ProdLine)
+                if (listData.CurrFilter == ReportFilterType.Product)
                 {
                     // The product line chosen in the dropdown goes with the row so the customer
                     // list stays within that line.
