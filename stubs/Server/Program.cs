@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -48,7 +50,9 @@ namespace Mileren.Server
         /// <summary>The address the server listens on, e.g. http://127.0.0.1:5080 (the actual port when started with 0).</summary>
         public static string Url(WebApplication app) => app.Urls.First().TrimEnd('/');
 
-        static IResult Json(JsonNode node) => Results.Text(node.ToJsonString(), "application/json");
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        static IResult Json(JsonNode node) => Results.Text(node.ToJsonString(JsonOptions), "application/json");
 
         static JsonObject Data(int response, string key = null, string message = null)
         {
@@ -81,7 +85,7 @@ namespace Mileren.Server
                 if (user.GetValueOrDefault("IsActive") == "false")
                     return Json(Data(102, "error_message", "Your account is inactive. Please contact the admin."));
                 var reply = Data(101, "success_message", "Login successful.");
-                reply["data"]["User"] = Store.Json(user, "password");
+                reply["data"]["User"] = Store.Json(user, skip: "password");
                 return Json(reply);
             });
 
@@ -247,7 +251,7 @@ namespace Mileren.Server
                     return Json(new JsonObject { ["data"] = new JsonObject { ["result"] = 102, ["error_message"] = "No quality results for lot '" + lot + "'." } });
                 return Json(new JsonObject
                 {
-                    ["data"] = new JsonObject { ["result"] = 101, ["response"] = new JsonArray(rows.Select(r => (JsonNode)new JsonObject { ["Lotqc"] = Store.Json(r) }).ToArray()) },
+                    ["data"] = new JsonObject { ["result"] = 101, ["response"] = new JsonArray(rows.Select(r => (JsonNode)new JsonObject { ["Lotqc"] = Store.Json(r, true) }).ToArray()) },
                 });
             });
         }

@@ -103,14 +103,14 @@ namespace Mileren.Server
                         : DateTime.Today.AddDays(days).ToString("yyyy-MM-dd", Inv);
         }
 
-        /// <summary>A row as JSON: "true"/"false" become booleans, User.Type a number, the rest strings.</summary>
-        public static JsonObject Json(Dictionary<string, string> row, params string[] skip)
+        /// <summary>A row as JSON: "true"/"false" become booleans, User.Type a number, the rest strings (empty ones null when asked).</summary>
+        public static JsonObject Json(Dictionary<string, string> row, bool emptyAsNull = false, string skip = null)
         {
             var o = new JsonObject();
-            foreach (var kv in row.Where(kv => !skip.Contains(kv.Key)))
+            foreach (var kv in row.Where(kv => kv.Key != skip))
             {
                 var v = Val(kv.Value);
-                o[kv.Key] = v == "true" || v == "false" ? JsonValue.Create(v == "true")
+                o[kv.Key] = emptyAsNull && v == "" ? null : v == "true" || v == "false" ? JsonValue.Create(v == "true")
                     : kv.Key == "Type" && int.TryParse(v, out int n) ? JsonValue.Create(n) : JsonValue.Create(v);
             }
             return o;

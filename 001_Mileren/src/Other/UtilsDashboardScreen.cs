@@ -64,7 +64,12 @@ namespace Mileren.Other
                 AppResources.Lbl_Notifications, AppResources.Lbl_Settings, AppResources.Lbl_ChangePassword,
                 AppResources.Lbl_SyncingRecordsTitle, AppResources.Lbl_Logout);
 
-            if (action == AppResources.Lbl_Notifications)
+            // Neither a second sync nor a logout may start while the data is syncing.
+            if (SyncRecordsService.IsRunning && (action == AppResources.Lbl_SyncingRecordsTitle || action == AppResources.Lbl_Logout))
+            {
+                await page.DisplayAlert(AppResources.Lbl_SyncingRecordsTitle, AppResources.Msg_SyncingRecordsMsg, AppResources.Msg_Ok);
+            }
+            else if (action == AppResources.Lbl_Notifications)
             {
                 await page.Navigation.PushAsync(new NotificationsScreen());
             }
@@ -78,14 +83,7 @@ namespace Mileren.Other
             }
             else if (action == AppResources.Lbl_SyncingRecordsTitle)
             {
-                if (SyncRecordsService.IsRunning)
-                {
-                    await page.DisplayAlert(AppResources.Lbl_SyncingRecordsTitle, AppResources.Msg_SyncingRecordsMsg, AppResources.Msg_Ok);
-                }
-                else
-                {
-                    StartSync();
-                }
+                StartSync();
             }
             else if (action == AppResources.Lbl_Logout)
             {

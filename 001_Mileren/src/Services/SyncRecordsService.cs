@@ -169,23 +169,14 @@ namespace Mileren.Services
         }
 
         /// <summary>
-        /// A list the reply lacks (null) leaves its table alone; an empty one empties it, since
-        /// DeleteSaveAllItem keeps the old rows when given none.
+        /// A list the reply lacks (null) leaves its table alone; DeleteSaveAllItem also keeps the
+        /// rows when the list is empty.
         /// </summary>
         static void Store<T>(List<T> items) where T : new()
         {
-            if (items == null)
+            if (items != null)
             {
-                return;
-            }
-            var db = App.GetDbInstance();
-            if (items.Count == 0)
-            {
-                db.DeleteAll<T>();
-            }
-            else
-            {
-                db.DeleteSaveAllItem(items);
+                App.GetDbInstance().DeleteSaveAllItem(items);
             }
         }
 
