@@ -14,7 +14,6 @@ using Log = Android.Util.Log;
 using CarouselView.FormsPlugin.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using InputKitRadioButton = Plugin.InputKit.Shared.Controls.RadioButton;
 using XFApplication = Xamarin.Forms.Application;
 
 namespace Mileren.DeviceHost
@@ -26,6 +25,7 @@ namespace Mileren.DeviceHost
         readonly List<string> _Errors = new List<string>();
         readonly List<object> _Dialogs = new List<object>();
         int _Printed;
+        int _AsyncBaseline;
         UiThread _Ui;
         List<ScreenItem> _Items = new List<ScreenItem>();
         Page _ShownRoot, _ShownPage;
@@ -43,7 +43,7 @@ namespace Mileren.DeviceHost
         public XFApplication App => XFApplication.Current;
 
         /// <summary>The page on top (innermost: a navigation page's current page).</summary>
-        public Page CurrentPage => _Ui == null ? null : Run(() => ScreenReader.TopPage(App));
+        public Page CurrentPage => IsRunning ? Run(() => ScreenReader.TopPage(App)) : null;
 
         /// <summary>Every line written to Android's log since Start, as "[Tag] message".</summary>
         public IReadOnlyList<string> LogLines { get { lock (_Lock) return _Log.ToList(); } }
@@ -81,6 +81,7 @@ namespace Mileren.DeviceHost
             }
             _Items = new List<ScreenItem>();
             _ShownRoot = _ShownPage = null;
+            _AsyncBaseline = 0;
             Log.Logged += OnLogged;
             _Ui = new UiThread(OnError);
             IsRunning = true;
@@ -89,11 +90,36 @@ namespace Mileren.DeviceHost
                 // A phone starts with a fresh process: no subscriptions, no application from an earlier run.
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(null, null);
                 XFApplication.Current = null;
+                ResetApplicationStatics(launcher.Assembly);
                 MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => AddDialog(args));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => AddDialog(args));
                 new Android.Content.Context().StartActivity(launcher);
             });
             WaitIdle();
+        }
+
+        /// <summary>
+        /// A phone starts the app in a fresh process; here the process goes on, so the static fields
+        /// of the app's Application class (such as its database instance) are emptied, disposing what they hold.
+        /// </summary>
+        static void ResetApplicationStatics(Assembly appAssembly)
+        {
+            var assemblies = new[] { appAssembly }.Concat(appAssembly.GetReferencedAssemblies().Select(Assembly.Load));
+            foreach (var type in assemblies.SelectMany(TypesOf).Where(t => t.IsSubclassOf(typeof(XFApplication))))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.FieldType.IsValueType))
+                {
+                    (field.GetValue(null) as IDisposable)?.Dispose();
+                    field.SetValue(null, null);
+                }
+            }
+        }
+
+        static IEnumerable<Type> TypesOf(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
 
         /// <summary>Ends the app (after its running work), like closing it on a phone.</summary>
@@ -102,9 +128,13 @@ namespace Mileren.DeviceHost
             if (!IsRunning)
                 return;
             WaitIdle();
+            Run(() =>
+            {
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+                MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+            });
             IsRunning = false;
             Log.Logged -= OnLogged;
-            try { Run(() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName)); } catch { }
             _Ui.Stop();
         }
 
@@ -115,12 +145,14 @@ namespace Mileren.DeviceHost
         /// <summary>Runs code on the app's UI thread and returns its result.</summary>
         public T Run<T>(Func<T> func)
         {
+            if (!IsRunning)
+                throw new InvalidOperationException("The app is closed");
             T result = default;
             _Ui.Send(_ => result = func(), null);
             return result;
         }
 
-        public void Run(Action action) => _Ui.Send(_ => action(), null);
+        public void Run(Action action) => Run(() => { action(); return true; });
 
         /// <summary>
         /// Waits until the work started so far has finished: nothing queued on the UI thread, no async
@@ -135,20 +167,26 @@ namespace Mileren.DeviceHost
             int quiet = 0;
             while (DateTime.UtcNow < deadline)
             {
-                bool dialogOpen = Dialog != null;
+                // Async handlers still running from before the last idle (stuck, or waiting for a dialog) don't count.
+                _AsyncBaseline = Math.Min(_AsyncBaseline, _Ui.AsyncOperations);
                 bool busy = _Ui.Pending > 0 || HttpTracker.InFlight > 0
                     || (WaitForServices && Android.Content.Context.RunningServiceCount > 0)
-                    || (_Ui.AsyncOperations > 0 && !dialogOpen);
+                    || (_Ui.AsyncOperations > _AsyncBaseline && Dialog == null);
                 if (busy)
                     quiet = 0;
                 else if (Run(ShowTopPage))
                     quiet = 0;
                 else if (++quiet >= 3)
-                    return true;
+                    break;
                 Thread.Sleep(busy ? 5 : 15);
             }
-            return false;
+            TimedOut = quiet < 3;
+            _AsyncBaseline = _Ui.AsyncOperations;
+            return !TimedOut;
         }
+
+        /// <summary>True when the last WaitIdle gave up after IdleTimeout.</summary>
+        public bool TimedOut { get; private set; }
 
         /// <summary>
         /// What the platform renderers would do: pages shown are platform-enabled (queued alerts are
@@ -159,7 +197,7 @@ namespace Mileren.DeviceHost
             var main = App?.MainPage;
             if (main == null)
                 return false;
-            foreach (var page in AllPages(main))
+            foreach (var page in new[] { main }.Concat(main.Navigation.ModalStack).ToList().SelectMany(AllPages))
                 EnablePlatform(page);
             var root = main.Navigation.ModalStack.LastOrDefault() ?? main;
             var top = ScreenReader.TopPage(App);
@@ -189,10 +227,6 @@ namespace Mileren.DeviceHost
             foreach (var child in children.ToList())
                 foreach (var p in AllPages(child))
                     yield return p;
-            if (page.Parent is XFApplication)
-                foreach (var modal in page.Navigation.ModalStack.ToList())
-                    foreach (var p in AllPages(modal))
-                        yield return p;
         }
 
         static readonly PropertyInfo _IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -300,6 +334,8 @@ namespace Mileren.DeviceHost
         /// <summary>The item with this number on the screen as last read.</summary>
         public ScreenItem Item(int number)
         {
+            if (!IsRunning)
+                throw new InvalidOperationException("The app is closed");
             if (_Items.Count == 0)
                 Screen();
             return _Items.FirstOrDefault(i => i.Number == number) ?? throw new ArgumentException("No item " + number + " on the screen");
@@ -308,6 +344,8 @@ namespace Mileren.DeviceHost
         /// <summary>The first item whose text is this text (ignoring case), else the first that contains it; kinds limits the search.</summary>
         public ScreenItem Find(string text, params string[] kinds)
         {
+            if (!IsRunning)
+                throw new InvalidOperationException("The app is closed");
             var items = Screen().Where(i => kinds.Length == 0 || kinds.Contains(i.Kind)).ToList();
             return items.FirstOrDefault(i => string.Equals(i.Text, text, StringComparison.OrdinalIgnoreCase))
                 ?? items.FirstOrDefault(i => i.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
@@ -427,12 +465,19 @@ namespace Mileren.DeviceHost
                 throw new InvalidOperationException("The app is closed");
             if (Dialog != null)
                 throw new InvalidOperationException("An alert or action sheet is open: answer it first");
-            Run(() => Act(item, action, text));
+            var touch = Run(() => Plan(item, action, text));
+            // What the app does with the touch may throw: on a phone the app would crash; here it is an error line.
+            Run(() =>
+            {
+                try { touch(); }
+                catch (Exception e) { OnError(e); }
+            });
             WaitIdle();
             Screen();
         }
 
-        static void Act(ScreenItem item, string action, string text)
+        /// <summary>Checks the item can take the action; returns what the user's touch does to the app.</summary>
+        static Action Plan(ScreenItem item, string action, string text)
         {
             var element = item.Element;
             if (element is VisualElement visual && !visual.IsEnabled)
@@ -442,72 +487,55 @@ namespace Mileren.DeviceHost
                 case "type":
                     if (!(element is InputView input))
                         throw new InvalidOperationException("Item " + item.Number + " is not a text field");
-                    input.Text = text;
-                    return;
+                    return () => input.Text = text;
                 case "toggle":
                     if (element is Switch toggle)
-                        toggle.IsToggled = !toggle.IsToggled;
-                    else if (element is CheckBox check)
-                        check.IsChecked = !check.IsChecked;
-                    else
-                        throw new InvalidOperationException("Item " + item.Number + " is not a switch");
-                    return;
+                        return () => toggle.IsToggled = !toggle.IsToggled;
+                    if (element is CheckBox check)
+                        return () => check.IsChecked = !check.IsChecked;
+                    throw new InvalidOperationException("Item " + item.Number + " is not a switch");
                 case "swipe":
                 case "swipeback":
                     int step = action == "swipe" ? 1 : -1;
                     if (element is CarouselViewControl carousel)
-                        carousel.Position += step;
-                    else if (element is CarouselPage pages)
+                        return () => carousel.Position += step;
+                    if (element is CarouselPage pages)
                     {
                         int index = pages.Children.IndexOf(pages.CurrentPage) + step;
-                        if (index >= 0 && index < pages.Children.Count)
-                            pages.CurrentPage = pages.Children[index];
+                        return () => { if (index >= 0 && index < pages.Children.Count) pages.CurrentPage = pages.Children[index]; };
                     }
-                    else
-                        throw new InvalidOperationException("Item " + item.Number + " is not a carousel");
-                    return;
+                    throw new InvalidOperationException("Item " + item.Number + " is not a carousel");
                 case "select":
                     if (item.Kind != "row")
                         throw new InvalidOperationException("Item " + item.Number + " is not a list row");
-                    SelectRow(item);
-                    return;
+                    return () => SelectRow(item);
             }
             // tap
             switch (element)
             {
                 case ToolbarItem toolbarItem:
-                    ((IMenuItemController)toolbarItem).Activate();
-                    return;
+                    return () => ((IMenuItemController)toolbarItem).Activate();
                 case Button button:
-                    ((IButtonController)button).SendClicked();
-                    return;
+                    return () => ((IButtonController)button).SendClicked();
                 case Switch _:
                 case CheckBox _:
-                    Act(item, "toggle", null);
-                    return;
+                    return Plan(item, "toggle", null);
                 case RadioButton radio:
-                    radio.IsChecked = true;
-                    return;
+                    return () => radio.IsChecked = true;
                 case InputView _:
-                    return; // a tap only focuses the field
+                    return () => { }; // a tap only focuses the field
                 case ViewCell cell when cell.View != null && ScreenReader.TapOf(cell.View) != null:
-                    ScreenReader.TapOf(cell.View).SendTapped(cell.View);
-                    return;
+                    return () => ScreenReader.TapOf(cell.View).SendTapped(cell.View);
                 case Cell _:
-                    SelectRow(item);
-                    return;
+                    return () => SelectRow(item);
             }
             // A tappable view, or a view inside one: the nearest tap recognizer takes the tap.
             for (var e = element as Element; e != null; e = e.Parent)
             {
                 if (e is View view && ScreenReader.TapOf(view) is TapGestureRecognizer tap)
-                {
-                    tap.SendTapped(view);
-                    return;
-                }
+                    return () => tap.SendTapped(view);
             }
-            if (!(element is InputKitRadioButton))
-                throw new InvalidOperationException("Item " + item.Number + " (" + item.Kind + ") does nothing when tapped");
+            throw new InvalidOperationException("Item " + item.Number + " (" + item.Kind + ") does nothing when tapped");
         }
 
         static void SelectRow(ScreenItem item)
@@ -530,6 +558,7 @@ namespace Mileren.DeviceHost
             var parts = line.Split(new[] { ' ' }, 2);
             string verb = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1].Trim() : "";
             string error = null;
+            TimedOut = false;
             try
             {
                 switch (verb)
@@ -587,6 +616,8 @@ namespace Mileren.DeviceHost
             var sb = new StringBuilder();
             if (error != null)
                 sb.AppendLine(error);
+            if (TimedOut)
+                sb.AppendLine("! still busy after " + IdleTimeout.TotalSeconds + " s");
             foreach (var logLine in NewLogLines())
                 sb.AppendLine(logLine);
             sb.Append(ScreenText());

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using CarouselView.FormsPlugin.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -16,7 +17,7 @@ namespace Mileren.DeviceHost
         /// <summary>1-based, as printed.</summary>
         public int Number { get; internal set; }
 
-        /// <summary>title, toolbar, label, entry, search, editor, button, switch, checkbox, radio, tap,
+        /// <summary>title, toolbar, label, image, entry, search, editor, button, switch, checkbox, radio, tap,
         /// row, group, web, carousel, page.</summary>
         public string Kind { get; internal set; }
 
@@ -33,11 +34,13 @@ namespace Mileren.DeviceHost
         /// <summary>For rows: the bound item.</summary>
         public object Row => (Element as Cell)?.BindingContext;
 
-        public override string ToString() => $"{Number,3}. {Kind}: {Text}";
+        public override string ToString() => $"{Number,3}. {Kind}: {Text.Replace("\r\n", "\n").Replace("\n", " \\n ")}";
     }
 
     static class ScreenReader
     {
+        static readonly MethodInfo _GetIsBound = typeof(BindableObject).GetMethod("GetIsBound", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
         /// <summary>The page the user sees: the top modal page, or the main page, through navigation pages.</summary>
         public static Page TopPage(Application app)
         {
@@ -98,7 +101,7 @@ namespace Mileren.DeviceHost
 
         static string ImageText(Image image, TapGestureRecognizer tap)
         {
-            var file = (image.Source as FileImageSource)?.File ?? image.StyleId ?? "image";
+            var file = (image.Source as FileImageSource)?.File ?? "(" + image.Source?.GetType().Name + ")";
             return tap?.CommandParameter is string parameter ? $"image {file} ({parameter})" : "image " + file;
         }
 
@@ -136,14 +139,29 @@ namespace Mileren.DeviceHost
                         Add(items, "tap", text + disabled, label);
                     else if (string.IsNullOrWhiteSpace(text))
                         return;
+                    else if (text.Trim() == ":" && (texts?.Count > 0 || (texts == null && items.LastOrDefault()?.Kind == "label")))
+                    {
+                        // A colon label between a caption and its value joins the caption.
+                        if (texts != null)
+                            texts[texts.Count - 1] += ":";
+                        else
+                            items[items.Count - 1].Text += ":";
+                    }
                     else if (texts != null)
                         texts.Add(text);
                     else
                         Add(items, "label", text, label);
                     return;
                 case Image image:
+                    // Images are shown when tappable, or when their source is bound (they show state or data).
                     if (tap != null)
                         Add(items, "tap", ImageText(image, tap) + disabled, image);
+                    else if (!(bool)_GetIsBound.Invoke(image, new object[] { Image.SourceProperty }))
+                        return;
+                    else if (texts != null)
+                        texts.Add("[" + ImageText(image, null).Substring(6) + "]");
+                    else
+                        Add(items, "image", ImageText(image, null).Substring(6), image);
                     return;
                 case Entry entry:
                     Add(items, "entry", InputText(entry.Text, entry.Placeholder, entry.IsPassword) + disabled, entry);
@@ -176,7 +194,7 @@ namespace Mileren.DeviceHost
                 var item = Add(items, "tap", "", element);
                 var inner = new List<string>();
                 WalkChildren(element, items, inner);
-                item.Text = (inner.Count > 0 ? string.Join(" | ", inner) : element.StyleId ?? element.GetType().Name) + disabled;
+                item.Text = (inner.Count > 0 ? string.Join(" | ", inner) : "(" + element.GetType().Name + ")") + disabled;
                 return;
             }
             WalkChildren(element, items, texts);
