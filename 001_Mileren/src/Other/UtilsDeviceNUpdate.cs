@@ -7,7 +7,7 @@ namespace Mileren.Other
 {
     public class UtilsDeviceNUpdate
     {
-        private const string STORE_URL = "https://play.google.com/store/apps/details?id=com.mileren.droid";
+        private const string STORE_URL = "https://play.google.com/store/apps/details?id=com.mileren.gforce";
 
         /// <summary>
         /// Platform, OS version and device name, sent with the login request.

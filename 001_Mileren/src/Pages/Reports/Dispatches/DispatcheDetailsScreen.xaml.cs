@@ -57,7 +57,7 @@ namespace Mileren.Pages.Reports.Dispatches {
                 }
                 else
                 {
-                    UtilsFunctions.ToastMsgLong(AppResources.Msg_NoRecordFound);
+                    UtilsFunctions.ToastMsgLong(AppResources.Msg_NoCertificateFound);
                 }
             }
             finally
