@@ -1,7 +1,7 @@
 // Stand-in for CarouselView.FormsPlugin (CarouselViewControl, PositionSelectedEventArgs, IndicatorsShape,
 // CarouselViewOrientation in CarouselView.FormsPlugin.Abstractions; CarouselViewRenderer in .Android): only the
 // members the app uses. The control shows the item at Position through ItemTemplate as its Content; a swipe is
-// Position + 1 or - 1 (kept within the items).
+// Position + 1 or - 1 (kept within the items). New items select the item at Position, as a swipe does.
 using System;
 using System.Collections;
 using System.Linq;
@@ -29,7 +29,7 @@ namespace CarouselView.FormsPlugin.Abstractions
     public class CarouselViewControl : ContentView
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable),
-            typeof(CarouselViewControl), null, propertyChanged: (b, o, n) => ((CarouselViewControl)b).ShowCurrent());
+            typeof(CarouselViewControl), null, propertyChanged: (b, o, n) => ((CarouselViewControl)b).OnPositionChanged(((CarouselViewControl)b).Position));
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate),
             typeof(CarouselViewControl), null, propertyChanged: (b, o, n) => ((CarouselViewControl)b).ShowCurrent());
         public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int),

@@ -39,9 +39,9 @@ namespace Mileren.WebService
             return new StringContent(json, Encoding.UTF8, "application/json");
         }
         /// <summary>
-        /// Returns the body only on HTTP 200. Any other status shows the body as an error dialog on
-        /// the main thread and returns null, so callers treat null as "already reported". Transport
-        /// exceptions are rethrown to the caller.
+        /// Returns the body only on HTTP 200. Any other status shows the body (a generic message if it
+        /// is blank) as an error dialog on the main thread and returns null, so callers treat null as
+        /// "already reported". Transport exceptions are rethrown to the caller.
         /// </summary>
         public static async Task<String> PostRequest(string Url, StringContent stringContent)
         {
@@ -61,7 +61,7 @@ namespace Mileren.WebService
 
                     // The dialog is marshalled to the UI thread because the await may resume on a
                     // background thread.
-                    Device.BeginInvokeOnMainThread(() => { UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, _message ?? AppResources.Msg_SomethingWentWrong); });
+                    Device.BeginInvokeOnMainThread(() => { UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, string.IsNullOrWhiteSpace(_message) ? AppResources.Msg_SomethingWentWrong : _message); });
                 }
                 return null;
             }
