@@ -32,6 +32,14 @@ namespace Mileren.Tests
         {
             OpenReport("Pending Orders", "Agent");
             Assert.Equal("OrderSummaryScreen", Title);
+            // After a search, a new filter still lists its own rows.
+            Phone.Type("Search", "kir");
+            Phone.Type("kir", "");
+            Phone.Press("Filter");
+            Phone.Choose("Customer");
+            Assert.Contains(Rows, r => r.StartsWith("Alpha Textiles | "));
+            Phone.Press("Filter");
+            Phone.Choose("Agent");
             Phone.Select("Ravi Kumar");
             Assert.Equal("OrderSummaryCustomerScreen", Title);
             var customer = Row("Alpha Textiles");

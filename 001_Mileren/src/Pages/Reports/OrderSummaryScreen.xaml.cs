@@ -16,6 +16,14 @@ namespace Mileren.Pages.Reports
             // Keeps a typed reference so handlers can read filter state without casting
             // BindingContext.
             BindingContext = listData = new OrderSummaryViewModel(false, null);
+
+            // The search sets the list's ItemsSource, which drops its binding: each new SummaryData
+            // (a filter or dropdown change) is shown through the search text instead.
+            listData.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(listData.SummaryData))
+                    SearchBar_TextChanged(searchBar, new TextChangedEventArgs(null, searchBar.Text));
+            };
         }
 
         void SearchBar_TextChanged(object sender, TextChangedEventArgs e)

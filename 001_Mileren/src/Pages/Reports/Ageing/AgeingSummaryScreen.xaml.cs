@@ -25,6 +25,14 @@ namespace Mileren.Pages.Reports.Ageing
 
             BindingContext = listData = new AgeingSummaryViewModel(false, _SummaryModel);
 
+            // The search sets the list's ItemsSource, which drops its binding: each new SummaryData
+            // (a filter or dropdown change) is shown through the search text instead.
+            listData.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(listData.SummaryData))
+                    SearchBar_TextChanged(searchBar, new TextChangedEventArgs(null, searchBar.Text));
+            };
+
             listView.ItemSelected += OnItemSelected;
         }
 
