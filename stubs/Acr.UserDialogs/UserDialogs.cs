@@ -36,11 +36,8 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; } = new UserDialogs();
 
-        static Android.App.Activity Activity { get; set; }
-
         public static void Init(Android.App.Activity activity)
         {
-            Activity = activity;
         }
 
         public IDisposable Toast(string message)

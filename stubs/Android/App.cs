@@ -12,8 +12,6 @@ namespace Android.App
     {
         public Intent Intent { get; set; }
 
-        public bool IsFinishing { get; private set; }
-
         /// <summary>Stand-in only: what Android does to bring up an activity.</summary>
         internal void Create(Bundle savedInstanceState)
         {
@@ -26,7 +24,6 @@ namespace Android.App
 
         public virtual void Finish()
         {
-            IsFinishing = true;
         }
     }
 
@@ -49,11 +46,6 @@ namespace Android.App
 
         public virtual void OnDestroy()
         {
-        }
-
-        public void StopSelf()
-        {
-            StopService(new Intent(this, GetType()));
         }
     }
 
@@ -86,9 +78,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute
     {
-        public string Name { get; set; }
-        public bool Enabled { get; set; }
-        public bool Exported { get; set; }
     }
 }
 
@@ -133,34 +122,18 @@ namespace Android.Runtime
     }
 }
 
+// MainActivity imports Android.Widget and Android.Views and uses nothing from them: a namespace
+// exists for a using only when it holds a type.
 namespace Android.Widget
 {
-    public enum ToastLength
+    static class NamespaceMarker
     {
-        Short = 0,
-        Long = 1
-    }
-
-    /// <summary>Android's toast: on the device a "Toast" line.</summary>
-    public class Toast
-    {
-        readonly string _Text;
-
-        Toast(string text) { _Text = text; }
-
-        public static Toast MakeText(Context context, string text, ToastLength duration) { return new Toast(text); }
-
-        public void Show() { Android.Util.Log.Info("Toast", _Text); }
     }
 }
 
 namespace Android.Views
 {
-    [Flags]
-    public enum GravityFlags
+    static class NamespaceMarker
     {
-        NoGravity = 0,
-        Center = 0x11,
-        Bottom = 0x50
     }
 }

@@ -31,7 +31,7 @@ namespace Android.Content
 
         /// <summary>
         /// An intent naming an activity class creates it and calls OnCreate; a chooser or send intent
-        /// stands for the system's share sheet and prints the shared file; a view intent prints the address.
+        /// stands for the system's share sheet and prints the shared file.
         /// </summary>
         public virtual void StartActivity(Intent intent)
         {
@@ -45,8 +45,6 @@ namespace Android.Content
             var shared = intent.Action == Intent.ActionChooser ? intent.GetParcelableExtra(Intent.ExtraIntent) as Intent : intent;
             if (shared != null && shared.Action == Intent.ActionSend)
                 Log.Info("Share", (shared.GetParcelableExtra(Intent.ExtraStream) as Android.Net.Uri)?.Path ?? shared.GetStringExtra(Intent.ExtraText));
-            else if (intent.Action == Intent.ActionView && intent.Data != null)
-                Log.Info("OpenUri", intent.Data.ToString());
             else
                 throw new InvalidOperationException("No activity found to handle intent " + intent.Action);
         }
@@ -71,7 +69,7 @@ namespace Android.Content
                 instance.OnCreate();
             }
             instance.OnStartCommand(service, 0, instance.NextStartId());
-            return new ComponentName(service.ComponentType);
+            return new ComponentName();
         }
 
         /// <summary>Stops a running service (OnDestroy); false when it was not running.</summary>
@@ -92,23 +90,18 @@ namespace Android.Content
 
     public class ComponentName
     {
-        public ComponentName(Type type) { ClassName = type.FullName; }
-
-        public string ClassName { get; }
     }
 
     [Flags]
     public enum ActivityFlags
     {
         NewTask = 0x10000000,
-        ClearTop = 0x4000000,
         GrantReadUriPermission = 1
     }
 
     public class Intent : IParcelable
     {
         public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionView = "android.intent.action.VIEW";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
@@ -124,7 +117,6 @@ namespace Android.Content
 
         public string Action { get; set; }
         public string Type { get; private set; }
-        public Android.Net.Uri Data { get; private set; }
         public ActivityFlags Flags { get; private set; }
 
         /// <summary>Stand-in only: the activity or service class this intent names.</summary>
@@ -139,8 +131,6 @@ namespace Android.Content
         }
 
         public Intent SetType(string type) { Type = type; return this; }
-        public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) { _Extras[name] = value; return this; }
         public Intent PutExtra(string name, IParcelable value) { _Extras[name] = value; return this; }

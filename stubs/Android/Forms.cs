@@ -18,8 +18,6 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>
         /// Call on the UI thread: its SynchronizationContext becomes the main thread that
         /// Device.BeginInvokeOnMainThread posts to.
@@ -31,7 +29,6 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<IDeserializer, PropertiesDeserializer>();
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            IsInitialized = true;
         }
     }
 
@@ -201,9 +198,6 @@ namespace Xamarin.Forms.Platform.Android
         public static int TabLayoutResource { get; set; }
         public static int ToolbarResource { get; set; }
 
-        /// <summary>Stand-in only: the application this activity loaded.</summary>
-        public static Application LoadedApplication { get; private set; }
-
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -211,8 +205,7 @@ namespace Xamarin.Forms.Platform.Android
 
         protected void LoadApplication(Application application)
         {
-            LoadedApplication = application ?? throw new ArgumentNullException(nameof(application));
-            Application.Current = application;
+            Application.Current = application ?? throw new ArgumentNullException(nameof(application));
             // Application.SendStart is internal: it runs the app's OnStart, as Android's OnStart does.
             typeof(Application).GetMethod("SendStart", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(application, null);
         }

@@ -1,7 +1,6 @@
 // Stand-in for Plugin.LocalNotifications (Xam.Plugins.Notifier): CrossLocalNotifications.Current.Show and
 // LocalNotificationsImplementation.NotificationIconId, the members the app calls. On the device a notification
-// is the line Log.Info("Notification", "<id>: <title> - <body>"); a later Show with the same id replaces it.
-using System.Collections.Generic;
+// is the line Log.Info("Notification", "<id>: <title> - <body>").
 using Android.Util;
 
 namespace Plugin.LocalNotifications
@@ -21,14 +20,8 @@ namespace Plugin.LocalNotifications
         /// <summary>The drawable shown with each notification (set by the Android head).</summary>
         public static int NotificationIconId { get; set; }
 
-        /// <summary>The notifications in the tray, by id: "title - body".</summary>
-        public static IReadOnlyDictionary<int, string> Shown => _Shown;
-        static readonly Dictionary<int, string> _Shown = new Dictionary<int, string>();
-
         public void Show(string title, string body, int id = 0)
         {
-            lock (_Shown)
-                _Shown[id] = title + " - " + body;
             Log.Info("Notification", $"{id}: {title} - {body}");
         }
     }

@@ -188,7 +188,6 @@ namespace Mileren.Server
                 var q = (await Body(req))?["QuoteMaster"];
                 var user = store.FindUser("id", Str(q?["user_id"]));
                 string error = store.Quote(q, out var destination, out var prices, out _) ?? (user == null ? "Unknown user." : null);
-                if (error == null && !store.TakeQuote(user)) error = "You have used all " + user["NoOfQuotesAllowes"] + " quotes allowed today.";
                 if (error != null) return Json(new JsonObject { ["result"] = new JsonObject { ["status"] = "Error", ["message"] = error } });
                 var offer = new JsonObject();
                 foreach (var (product, price) in prices) offer[product] = Store.Fmt(price);

@@ -22,13 +22,12 @@ namespace Mileren.Server
     /// <summary>
     /// The seed data of one server instance, loaded from data/*.csv and data/app.json. A cell "@N" is a date N days
     /// from today (yyyy-MM-dd), "@NT" a time N days from now (yyyy-MM-ddTHH:mm:ss), worked out when sent.
-    /// Changes (passwords, first login, quotes) live in memory only.
+    /// Changes (passwords, first login) live in memory only.
     /// </summary>
     public class Store
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         readonly Dictionary<string, Table> _Tables = new Dictionary<string, Table>(StringComparer.OrdinalIgnoreCase);
-        readonly Dictionary<string, int> _QuotesToday = new Dictionary<string, int>();
         public readonly string DataDir;
 
         public Store(string dataDir)
@@ -70,19 +69,6 @@ namespace Mileren.Server
         public void Update(Dictionary<string, string> row, string key, string value)
         {
             lock (this) row[key] = value;
-        }
-
-        /// <summary>Counts a quote for the user today; false once NoOfQuotesAllowes (when set) is used up.</summary>
-        public bool TakeQuote(Dictionary<string, string> user)
-        {
-            lock (this)
-            {
-                var key = user["id"] + "|" + DateTime.Today.ToString("yyyy-MM-dd");
-                _QuotesToday.TryGetValue(key, out int n);
-                if (int.TryParse(user.GetValueOrDefault("NoOfQuotesAllowes"), out int max) && max > 0 && n >= max) return false;
-                _QuotesToday[key] = n + 1;
-                return true;
-            }
         }
 
         #endregion
@@ -225,7 +211,7 @@ namespace Mileren.Server
             decimal commission = Num(S("commission"));
             if (commission < 0 || commission > 100) return "Commission must be between 0 and 100";
 
-            bool custom = S("destination_type") == "custom" || (S("destination_type") != "predefined" && Num(S("custom_freight")) > 0);
+            bool custom = S("destination_type") == "custom";
             Dictionary<string, string> freight = null;
             if (custom)
             {
@@ -233,20 +219,13 @@ namespace Mileren.Server
             }
             else
             {
-                string country = null, port;
-                var cp = q["country_port"];
-                if (cp is JsonObject o) { country = o["country"]?.ToString(); port = o["port"]?.ToString() ?? ""; }
-                else
-                {
-                    var parts = (cp?.ToString() ?? "").Split(" - ", 2);
-                    if (parts.Length == 2) { country = parts[0].Trim(); port = parts[1].Trim(); } else port = parts[0].Trim();
-                }
+                var parts = S("country_port").Split(" - ", 2);
+                string country = parts.Length == 2 ? parts[0].Trim() : null, port = parts[parts.Length - 1].Trim();
                 if (port == "" || port == "EXMILL" || port == "FOB" || country == "FOB") destination = exp ? "FOB" : "EXMILL";
                 else
                 {
-                    freight = this["Freight"].Rows.FirstOrDefault(r => r["port"] == port && (country == null ? (r["country"] == "INDIA") != exp : r["country"] == country))
-                        ?? (exp && country == null ? this["Freight"].Rows.FirstOrDefault(r => r["country"] == port && r["country"] != "INDIA") : null);
-                    if (freight == null) return "Unknown destination '" + cp + "'";
+                    freight = this["Freight"].Rows.FirstOrDefault(r => r["port"] == port && r["country"] == country);
+                    if (freight == null) return "Unknown destination '" + S("country_port") + "'";
                     destination = freight["country"] == "INDIA" ? freight["port"] : freight["country"] + " - " + freight["port"];
                 }
             }

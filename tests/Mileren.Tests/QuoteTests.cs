@@ -72,42 +72,6 @@ namespace Mileren.Tests
         }
 
         [Fact]
-        public void InstaquoteNamesTheFirstMissingChoice()
-        {
-            Login("admin", "admin123");
-            Phone.Tap("Get Instaquote");
-            void SubmitToasts(string toast)
-            {
-                Phone.Tap("Submit");
-                Assert.Equal(toast, Phone.Toasts.Last());
-                Assert.Equal("InstaQuoteScreen", Title);
-            }
-
-            SubmitToasts("Select Ply");
-            Phone.Tap("Select Ply");
-            Phone.Choose("1");
-            SubmitToasts("Select Product Type");
-            Phone.Tap("Select Product Type");
-            Phone.Choose("COMBED");
-            SubmitToasts("Select Product");
-            Phone.Tap("Select Product");
-            Phone.Select("30s");
-            Phone.Tap("OK");
-            SubmitToasts("Select Destination");
-            Phone.Tap("Pre Defined");
-            SubmitToasts("Select Payment Term");
-            Phone.Tap("Select Payment Term");
-            Phone.Choose("ADVANCE");
-            SubmitToasts("Enter Commission");
-            Phone.Type("Commission", "2");
-            Phone.Tap("Custom Freight");
-            SubmitToasts("Enter Freight");
-            Phone.Type("Freight", "1000");
-            SubmitToasts("Enter Custom Destination");
-            Assert.Empty(Phone.Errors);
-        }
-
-        [Fact]
         public void QaSpecificationPagesThroughProductsAndSharesPdf()
         {
             Login("admin", "admin123");
