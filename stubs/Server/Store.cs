@@ -261,7 +261,7 @@ namespace Mileren.Server
 
         #region PDF
 
-        /// <summary>A small valid PDF (pure ASCII) showing the title and the lines, 48 lines a page.</summary>
+        /// <summary>A small valid PDF, with the binary marker line after the header as real ones have, showing the title and the lines, 48 lines a page.</summary>
         public static byte[] Pdf(string title, IEnumerable<string> lines)
         {
             string Esc(string s) => new string((s ?? "").Select(c => c < 32 || c > 126 ? '?' : c).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
@@ -279,7 +279,7 @@ namespace Mileren.Server
                 objs.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents " + (5 + 2 * i) + " 0 R >>");
                 objs.Add("<< /Length " + text.Length + " >>\nstream\n" + text + "\nendstream");
             }
-            var sb = new StringBuilder("%PDF-1.4\n");
+            var sb = new StringBuilder("%PDF-1.4\n%\u00e2\u00e3\u00cf\u00d3\n");
             var offsets = new List<int>();
             for (int i = 0; i < objs.Count; i++)
             {
@@ -290,7 +290,7 @@ namespace Mileren.Server
             sb.Append("xref\n0 ").Append(objs.Count + 1).Append("\n0000000000 65535 f \n");
             foreach (var o in offsets) sb.Append(o.ToString("D10")).Append(" 00000 n \n");
             sb.Append("trailer\n<< /Size ").Append(objs.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            return Encoding.ASCII.GetBytes(sb.ToString());
+            return Encoding.Latin1.GetBytes(sb.ToString());
         }
 
         #endregion

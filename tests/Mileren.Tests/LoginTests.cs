@@ -37,6 +37,7 @@ namespace Mileren.Tests
             Phone.Tap("Login");
             Logout();
             Assert.Equal(new[] { "", "" }, Fields);
+            Assert.Null(Phone.Run(() => Application.Current.Properties["password"]));
             Assert.Empty(Phone.Errors);
         }
 

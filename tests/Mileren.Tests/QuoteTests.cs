@@ -27,6 +27,7 @@ namespace Mileren.Tests
             var path = Phone.LogLines.Last(l => l.StartsWith("[Share] ")).Substring(8);
             Assert.Equal(fileName, Path.GetFileName(path));
             Assert.True(File.Exists(path), path);
+            Assert.Equal(new byte[] { 0xE2, 0xE3, 0xCF, 0xD3 }, File.ReadAllBytes(path)[10..14]);
         }
 
         [Fact]
@@ -54,12 +55,15 @@ namespace Mileren.Tests
         {
             Login("admin", "admin123");
             Phone.Tap("Get Instaquote");
+            // A domestic port picked before the switch gives way to FOB.
+            Phone.Tap("Pre Defined");
+            Phone.Tap("EXMILL");
+            Phone.Choose("MUMBAI");
             Phone.Tap("USD");
             Assert.NotNull(Phone.Find("(o) USD", "radio"));
             Assert.NotNull(Phone.Find("( ) INR", "radio"));
 
             ChooseProducts("30s");
-            Phone.Tap("Pre Defined");
             Phone.Tap("Select Payment Term");
             Phone.Choose("LC AT SIGHT");
             Phone.Type("Commission", "2");

@@ -100,6 +100,15 @@ namespace Mileren.Tests
             Assert.Equal("QualityCertificateScreen", Title);
             Assert.Contains("LOT NUMBER | L24001", Rows);
             Assert.Contains("Actual Count | 30.2", Rows);
+
+            // A lot with no remark and no change date opens too.
+            Phone.Back();
+            Phone.Back();
+            Phone.Back();
+            Phone.Select("Kiran Patil");
+            Phone.Select("Alpha Weaving Unit");
+            Phone.Tap("L24002");
+            Assert.Contains("LOT NUMBER | L24002", Rows);
             Assert.Empty(Phone.Errors);
         }
 

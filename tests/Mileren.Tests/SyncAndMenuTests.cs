@@ -140,6 +140,12 @@ namespace Mileren.Tests
             Assert.Equal(new[] { "COMBED YARN", "30s Combed - 12000 kg | 40s Combed - 8000 kg", "COMPACT YARN", "40s Compact - 5500 kg",
                 "FABRIC", "Poplin 58in - 20000 mtr" }, Texts("row"));
 
+            // With no report time and a row of no stock type, the screen still opens.
+            Phone.Back();
+            Phone.Run(() => { var db = App.GetDbInstance(); db.DeleteAll<AvailableStock>(); db.SaveItem(new AvailableStock { Item_group = "FABRIC", Item_descr = "Denim" }); });
+            Phone.Select("Available Stock");
+            Assert.Equal(new[] { "FABRIC" }, Texts("row"));
+
             // A user with the menu disabled gets no stock row.
             Phone.Back();
             Phone.Back();

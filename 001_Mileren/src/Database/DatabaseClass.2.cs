@@ -44,18 +44,22 @@ namespace Mileren.Database
 
     /// <summary>
     /// An empty list leaves the existing rows in place, so an empty download never wipes the table.
-    /// The delete and the insert run as separate steps.
+    /// The delete and the insert run in one transaction, so a failed insert keeps the old rows.
     /// </summary>
     public string DeleteSaveAllItem<T>(List<T> items)
     {
       lock (locker)
       {
-        if (items.Count > 0)
+        var count = 0;
+        connection.RunInTransaction(() =>
         {
-          connection.DeleteAll<T>();
-        }
+          if (items.Count > 0)
+          {
+            connection.DeleteAll<T>();
+          }
 
-        var count = connection.InsertAll(items, true);
+          count = connection.InsertAll(items, true);
+        });
 
         return count.ToString();
       }

@@ -77,7 +77,7 @@ namespace Mileren.Pages
 
             // All five embeds share one try block, so an exception in one setup skips every setup
             // after it in this order.
-            new Thread(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
@@ -91,7 +91,7 @@ namespace Mileren.Pages
                 {
                     Console.WriteLine(ex.ToString());
                 }
-            }).Start();
+            });
         }
 
         private void openURL(string url)

@@ -110,10 +110,10 @@ namespace Mileren.Pages
                 UtilsExceptionLogger.LogException( exception );
             }
 
-            // The five web views are filled on a background thread; a failure in one skips the
-            // rest, since they share one try block, and the error only reaches the console, not
-            // the exception logger.
-            new System.Threading.Thread( new System.Threading.ThreadStart( () =>
+            // The five web views are filled on the main thread once the page is built; a failure in
+            // one skips the rest, since they share one try block, and the error only reaches the
+            // console, not the exception logger.
+            Device.BeginInvokeOnMainThread( () =>
             {
                 try
                 {
@@ -127,7 +127,7 @@ namespace Mileren.Pages
                 {
                     Console.WriteLine( exp.ToString( ) );
                 }
-            } ) ).Start( );
+            } );
         }
 
 

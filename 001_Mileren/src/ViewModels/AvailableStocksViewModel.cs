@@ -25,11 +25,11 @@ namespace Mileren.ViewModels
             {
                 if (lotNoModels != null)
                 {
-                    // Title date and remark come from the first row that has them. If no row has a
-                    // remark or a change date, the dereference below throws.
+                    // Title date and remark come from the first row that has them; with no such
+                    // row they are left blank.
                     var timeStampModel = lotNoModels.Where(x => x.chg_date != null).Take(1).FirstOrDefault();
-                    Remark = "REMARKS : " + lotNoModels.Where(x => x.remark != null).Take(1).FirstOrDefault().remark;
-                    NavigationPage.SetTitleView(bindableObject, UtilsTitleView.GetDashboardTitleView(false, AppResources.Lbl_QualityCertificate, "Date : " + timeStampModel.chg_date));
+                    Remark = "REMARKS : " + lotNoModels.Where(x => x.remark != null).Take(1).FirstOrDefault()?.remark;
+                    NavigationPage.SetTitleView(bindableObject, UtilsTitleView.GetDashboardTitleView(false, AppResources.Lbl_QualityCertificate, "Date : " + timeStampModel?.chg_date));
                     // PrepareListData
                     PrepareListDataLotNo(LotNo, lotNoModels);
                 }
@@ -38,10 +38,10 @@ namespace Mileren.ViewModels
             {
                 // PrepareListData
                 db = App.GetDbInstance();
-                // The "As On" time is taken from the first stock row with a report time. If there
-                // is no such row, availableStock is null and this throws.
+                // The "As On" time is taken from the first stock row with a report time; with no
+                // such row, for example before the first sync, it is left blank.
                 var availableStock = db.GetItems<AvailableStock>(x => x.Rep_date_time != null).Take(1).FirstOrDefault();
-                NavigationPage.SetTitleView(bindableObject, UtilsTitleView.GetDashboardTitleView(false, AppResources.Lbl_AvailableStock, "As On : " + availableStock.Rep_date_time));
+                NavigationPage.SetTitleView(bindableObject, UtilsTitleView.GetDashboardTitleView(false, AppResources.Lbl_AvailableStock, "As On : " + availableStock?.Rep_date_time));
                 PrepareListData();
             }
         }
@@ -80,15 +80,15 @@ namespace Mileren.ViewModels
             var BackColorDark = (Color)Application.Current.Resources["c_200"];
             var BackColorLight = Color.White;
             var TextColorDefault = (Color)Application.Current.Resources["c_dark_gray"];
-            // Stock_type must match these literals exactly and be non-null, or Equals throws. Rows
-            // of any other type are dropped.
+            // Stock_type must match these literals exactly. Rows of any other type, or of none, are
+            // dropped.
             var list = db.GetItems<AvailableStock>(x => x.Item_group != null)
                 .GroupBy(c => c.Item_group)
                 .OrderBy(c => c.Key)
                 .Select(g => new {
                     Item_group = g.Key,
-                    current = g.Where(c => c.Stock_type.Equals("Current Stock")).Select(c => c.Item_descr).ToList(),
-                    forthcoming = g.Where(c => c.Stock_type.Equals("Forth-COMING Stock")).Select(c => c.Item_descr).ToList()
+                    current = g.Where(c => "Current Stock".Equals(c.Stock_type)).Select(c => c.Item_descr).ToList(),
+                    forthcoming = g.Where(c => "Forth-COMING Stock".Equals(c.Stock_type)).Select(c => c.Item_descr).ToList()
                 });
 
             foreach (var item in list)

@@ -164,6 +164,8 @@ namespace Mileren.ViewModels
         void PrepareFreightData()
         {
             Expression<Func<Freight, bool>> exp = x => true;
+            // A port picked under the other trade type is dropped along with it.
+            selectedFreight = "";
             // Domestic freight is keyed by port inside INDIA. Export freight is keyed by port
             // outside INDIA, with each entry shown as "COUNTRY - PORT".
             if (DomExp.Equals(TradeType.DOM.ToString()))
@@ -184,10 +186,9 @@ namespace Mileren.ViewModels
                 Freight = "FOB";
                 // Here the default is compared against country, not port.
                 exp = (x) => x.country != "INDIA" && x.country != Freight;
-                // Grouping is by port, but the order and the label come from the first row of each
-                // group. If two countries share a port name, only one "COUNTRY - PORT" entry
-                // appears for them.
-                var freightLst = db.GetItems(exp).GroupBy(y => y.port).OrderBy(y => y.FirstOrDefault().country).Select(z => z.FirstOrDefault().country.Trim() + " - " + z.FirstOrDefault().port.Trim()).ToList();
+                // Grouping is by country and port, and the order and the label come from the first
+                // row of each group, so each "COUNTRY - PORT" entry appears once.
+                var freightLst = db.GetItems(exp).GroupBy(y => new { y.country, y.port }).OrderBy(y => y.FirstOrDefault().country).Select(z => z.FirstOrDefault().country.Trim() + " - " + z.FirstOrDefault().port.Trim()).ToList();
                 freightLst.Insert(0, Freight);
                 FreightList = new ObservableCollection<string>(freightLst);
             }
@@ -422,8 +423,8 @@ namespace Mileren.ViewModels
                         Freight = actionResult;
                         // selectedFreight, and not Freight, is what getQuote sends as
                         // country_port. The constructor and PrepareFreightData set Freight to the
-                        // default without touching selectedFreight, so it stays "" until the user
-                        // picks from the freight sheet.
+                        // default and selectedFreight to "", which getQuote also sends as the
+                        // default, until the user picks from the freight sheet.
                         selectedFreight = Freight;
                         break;
                 }

@@ -188,6 +188,10 @@ namespace Mileren.ViewModels
             {
                 await AppSettings.SaveAppProperty(AppSettings.PASSWORD, Password);
             }
+            else
+            {
+                await AppSettings.SaveAppProperty<string>(AppSettings.PASSWORD, null);
+            }
         }
     }
 }

@@ -41,9 +41,10 @@ namespace Mileren.WebService
         /// <summary>
         /// Returns the body only on HTTP 200. Any other status shows the body (a generic message if it
         /// is blank) as an error dialog on the main thread and returns null, so callers treat null as
-        /// "already reported". Transport exceptions are rethrown to the caller.
+        /// "already reported". Transport exceptions are rethrown to the caller. A given encoding
+        /// decodes the 200 body's bytes in place of its declared charset.
         /// </summary>
-        public static async Task<String> PostRequest(string Url, StringContent stringContent)
+        public static async Task<String> PostRequest(string Url, StringContent stringContent, Encoding encoding = null)
         {
             HttpClient client = GetHttpClient();
             try
@@ -51,7 +52,7 @@ namespace Mileren.WebService
                 HttpResponseMessage response = await client.PostAsync((Environment.GetEnvironmentVariable("MILEREN_API_URL") ?? BASE_URL) + Url, stringContent);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    string jsonResult = await response.Content.ReadAsStringAsync();
+                    string jsonResult = encoding == null ? await response.Content.ReadAsStringAsync() : encoding.GetString(await response.Content.ReadAsByteArrayAsync());
                     return jsonResult;
                 }
                 else
@@ -257,14 +258,15 @@ namespace Mileren.WebService
             UtilsFunctions.ShowHideProDialog(true, AppResources.Lbl_PleaseWait);
             try
             {
-                var json = await PostRequest(Url, GetStringContent(JsonConvert.SerializeObject(jObject)));
+                // ISO-8859-1 maps each byte to one character and back, so the PDF's binary bytes
+                // survive the text round trip.
+                var latin1 = Encoding.GetEncoding("ISO-8859-1");
+                var json = await PostRequest(Url, GetStringContent(JsonConvert.SerializeObject(jObject)), latin1);
                 // The backend can return a 200 whose body holds an error page marked "cake-error";
                 // such bodies are not saved.
                 if (!string.IsNullOrWhiteSpace(json) && !json.Contains("cake-error"))
                 {
-                    // ASCII encoding turns every character above 127 into '?', so the saved bytes
-                    // match the reply only when the body is pure ASCII.
-                    byte[] bytes = Encoding.ASCII.GetBytes(json);
+                    byte[] bytes = latin1.GetBytes(json);
                     IFolder folder = FileSystem.Current.LocalStorage;
                     folder = await folder.CreateFolderAsync("zipFolder", CreationCollisionOption.OpenIfExists);
                     // An existing file with the same name is overwritten.

@@ -27,8 +27,8 @@ namespace Mileren.Pages.Reports
         }
 
         /// <summary>
-        /// The first tap only downloads the PDF and stores its path; sharing happens on a later tap
-        /// once FilePath is set. If the download returns null or blank, the next tap downloads
+        /// The first tap downloads the PDF, which DownloadSharePdf shares, and stores its path; later
+        /// taps share the stored file. If the download returns null or blank, the next tap downloads
         /// again.
         /// </summary>
         async void ToolbarItem_Clicked(object sender, EventArgs e)
