@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using Mileren.Database;
 using Mileren.Enums;
 using Mileren.Pages.Reports;
