@@ -43,7 +43,7 @@ namespace Mileren
         {
             if (_instance == null)
             {
-                _instance = new DatabaseClass("Mileren");
+                _instance = new DatabaseClass(DatabaseClass.DB_NAME);
 
                 // Tables are created only when the instance is first built, so a model left off
                 // this list gets no table. DatabaseClass.CreateTable catches creation errors, so a

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 namespace Mileren.Database
 {
   /// <summary>
-  /// Wrapper over one SQLite connection. Every call takes the static lock so the whole process
+  /// Wrapper over one SQLite connection. Each call here takes the static lock so the whole process
   /// works the database one call at a time.
   /// </summary>
   partial class DatabaseClass
@@ -87,7 +87,7 @@ namespace Mileren.Database
       lock (locker)
       {
         // The ToList call inside the lock runs the query before the lock is released.
-        return connection.Table<T>().Select(i => i).ToList();
+        return connection.Table<T>().ToList();
       }
     }
 

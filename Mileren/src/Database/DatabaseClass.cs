@@ -37,8 +37,7 @@ namespace Mileren.Database
         {
             try
             {
-                int n = base.Insert(entity);
-                return n;
+                return base.Insert(entity);
             }
             catch (Exception ex)
             {
@@ -87,8 +86,7 @@ namespace Mileren.Database
             // same file.
             IFolder folder = FileSystem.Current.LocalStorage;
 
-            string dbFilePath = PortablePath.Combine(folder.Path, sqliteFilename);
-            return dbFilePath;
+            return PortablePath.Combine(folder.Path, sqliteFilename);
         }
 
         #endregion

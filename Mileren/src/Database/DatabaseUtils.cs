@@ -182,7 +182,7 @@ namespace Mileren.Database
       return " LIMIT " + offset + "," + LIMIT;
     }
 
-    public static string offsetLimitDetials(int offset)
+    public static string offsetLimitDetails(int offset)
     {
       return " LIMIT " + offset + "," + LIMIT;
     }

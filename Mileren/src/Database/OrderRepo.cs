@@ -4,7 +4,7 @@ using SQLite;
 
 namespace Mileren.Database
 {
-    public class OrderRepo<Order> : DatabaseClass
+    public class OrderRepo<T> : DatabaseClass
     {
         public OrderRepo(string databaseName)
             : base(databaseName)

@@ -1,10 +1,10 @@
 namespace Mileren.Enums
 {
+    /// <summary>
+    /// Starts at zero, so an unset value reads as DOM.
+    /// </summary>
     public enum TradeType : short
     {
-        /// <summary>
-        /// Starts at zero, so an unset value reads as DOM.
-        /// </summary>
         DOM = 0, EXP = 1
     }
 }

@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using Mileren.Database;
+using Mileren.Enums;
 using Mileren.Models;
 using Mileren.Other;
 using Mileren.Resx;
@@ -52,17 +53,15 @@ namespace Mileren.WebService
                 HttpResponseMessage response = await client.PostAsync((Environment.GetEnvironmentVariable("MILEREN_API_URL") ?? BASE_URL) + Url, stringContent);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    string jsonResult = encoding == null ? await response.Content.ReadAsStringAsync() : encoding.GetString(await response.Content.ReadAsByteArrayAsync());
-                    return jsonResult;
+                    return encoding == null ? await response.Content.ReadAsStringAsync() : encoding.GetString(await response.Content.ReadAsByteArrayAsync());
                 }
                 else
                 {
                     var error = await response.Content.ReadAsStringAsync();
-                    var _message = error;
 
                     // The dialog is marshalled to the UI thread because the await may resume on a
                     // background thread.
-                    Device.BeginInvokeOnMainThread(() => { UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, string.IsNullOrWhiteSpace(_message) ? AppResources.Msg_SomethingWentWrong : _message); });
+                    Device.BeginInvokeOnMainThread(() => { UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, string.IsNullOrWhiteSpace(error) ? AppResources.Msg_SomethingWentWrong : error); });
                 }
                 return null;
             }
@@ -88,12 +87,12 @@ namespace Mileren.WebService
                     LoginDataModel loginModel = JsonConvert.DeserializeObject<LoginDataModel>(json);
                     // A reply without a "data" object deserializes with a null data and throws
                     // here, which lands in the catch below.
-                    if (loginModel.data.response == 101)
+                    if (loginModel.data.response == (int)ServiceStatus.SUCCESS)
                     {
                         UtilsFunctions.ShowConfirmDialog(AppResources.Lbl_Success, loginModel.data.success_message);
                         return true;
                     }
-                    else if (loginModel.data.response == 102)
+                    else if (loginModel.data.response == (int)ServiceStatus.INVALID)
                     {
                         UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, loginModel.data.error_message);
                     }
@@ -115,8 +114,8 @@ namespace Mileren.WebService
         }
 
         /// <summary>
-        /// Same 101/102 contract as ForgotPassRequest; on 101 the returned user is persisted before
-        /// reporting success.
+        /// Returns true only when the backend answers 101, after the returned user is persisted; 102
+        /// shows the invalid-credentials message, anything else a generic error.
         /// </summary>
         public static async Task<bool> LoginRequest(string Url, JObject jObject)
         {
@@ -127,7 +126,7 @@ namespace Mileren.WebService
                 if (json != null)
                 {
                     LoginDataModel loginModel = JsonConvert.DeserializeObject<LoginDataModel>(json);
-                    if (loginModel.data.response == 101)
+                    if (loginModel.data.response == (int)ServiceStatus.SUCCESS)
                     {
                         UtilsFunctions.ToastMsg(AppResources.Msg_LoginSuccessful);
                         // Login is stored before returning true so the next page can read the
@@ -135,7 +134,7 @@ namespace Mileren.WebService
                         await AppSettings.CreateLogin(loginModel.data.User);
                         return true;
                     }
-                    else if (loginModel.data.response == 102)
+                    else if (loginModel.data.response == (int)ServiceStatus.INVALID)
                     {
                         UtilsFunctions.ShowConfirmDialog(AppResources.Msg_InvalidCredential, AppResources.Msg_InvalidUsernamePassword);
                     }
@@ -172,7 +171,7 @@ namespace Mileren.WebService
                     var data = JObject.Parse(json)?.SelectToken("data");
 
                     SyncDataModel syncData = JsonConvert.DeserializeObject<SyncDataModel>(json);
-                    if (syncData.data.response == 101)
+                    if (syncData.data.response == (int)ServiceStatus.SUCCESS)
                     {
                         return syncData;
                     }
@@ -221,14 +220,14 @@ namespace Mileren.WebService
                 if (json != null)
                 {
                     LoginDataModel loginModel = JsonConvert.DeserializeObject<LoginDataModel>(json);
-                    if (loginModel.data.response == 101)
+                    if (loginModel.data.response == (int)ServiceStatus.SUCCESS)
                     {
                         // A successful change sets IS_FIRST_LOGIN to true in app properties.
                         await AppSettings.SaveAppProperty(AppSettings.IS_FIRST_LOGIN, true);
                         UtilsFunctions.ToastMsg(AppResources.Msg_PasswordUpdatedSuccessfully);
                         return true;
                     }
-                    else if (loginModel.data.response == 102)
+                    else if (loginModel.data.response == (int)ServiceStatus.INVALID)
                     {
                         UtilsFunctions.ShowConfirmDialog(AppResources.Msg_Error, loginModel.data.error_message);
                     }
@@ -305,27 +304,27 @@ namespace Mileren.WebService
             UtilsFunctions.ShowHideProDialog(true, AppResources.Lbl_PleaseWait);
             try
             {
-                var id = new JObject { { "id", lotNo } };
+                var lotQc = new JObject { { "id", lotNo } };
                 // Request body has the form {"Lotqc":{"id":lotNo}}.
-                var lotnoData = new JObject { { "Lotqc", id } };
+                var requestBody = new JObject { { "Lotqc", lotQc } };
 
-                var json = await PostRequest("/dispatches/mobile_lotprint.json", GetStringContent(JsonConvert.SerializeObject(lotnoData)));
+                var json = await PostRequest("/dispatches/mobile_lotprint.json", GetStringContent(JsonConvert.SerializeObject(requestBody)));
                 if (json != null)
                 {
                     var data = JObject.Parse(json)?.SelectToken("data");
                     // This endpoint reports its status under data.result, not data.response as the
                     // other calls do.
-                    if ((int)data.SelectToken("result") == 101)
+                    if ((int)data.SelectToken("result") == (int)ServiceStatus.SUCCESS)
                     {
-                        var listofData = new List<LotNoModel>();
+                        var certificates = new List<LotNoModel>();
                         foreach (var dataToken in data.SelectToken("response"))
                         {
                             // Each response entry wraps its fields in a "Lotqc" object, which is
                             // unwrapped before mapping.
-                            var notificationData = JsonConvert.DeserializeObject<LotNoModel>(dataToken.SelectToken("Lotqc").ToString());
-                            listofData.Add(notificationData);
+                            var certificate = JsonConvert.DeserializeObject<LotNoModel>(dataToken.SelectToken("Lotqc").ToString());
+                            certificates.Add(certificate);
                         }
-                        return listofData;
+                        return certificates;
                     }
                 }
             }
