@@ -10,8 +10,8 @@ namespace Mileren.Models
     private string _product_line;
 
     /// <summary>
-    /// The code fields below are trimmed on assignment so padded values compare equal in filters;
-    /// null stays null.
+    /// product_line, sales_pers, cust_code, sales_pers_1 and sales_pers_2 are trimmed on assignment
+    /// so padded values compare equal in filters; null stays null.
     /// </summary>
     public string product_line // product_line
     {

@@ -1,8 +1,8 @@
 namespace Mileren.Models
 {
   /// <summary>
-  /// Cost and quality parameters for one ply, group and count. All values are strings, so they must
-  /// be parsed before any arithmetic.
+  /// Cost and quality parameters for one ply, group and count. All values but id are strings, so
+  /// they must be parsed before any arithmetic.
   /// </summary>
   public class Costs
   {
@@ -11,10 +11,6 @@ namespace Mileren.Models
     public string ply { get; set; } // ply
     public string group_code { get; set; } // group_code
     public string count_code { get; set; } // count_code
-    /// <summary>
-    /// The Dom_ prefixed rate and weight sit beside the unprefixed pair; the shown code does not
-    /// say how the two differ.
-    /// </summary>
     public string Dom_rate_per_kg { get; set; }
     public string Dom_kg_per_cont { get; set; }
     public string rate_per_kg { get; set; } // rate_per_kg

@@ -29,10 +29,7 @@ namespace Mileren.Models
 
     private string _sales_pers;
 
-    /// <summary>
-    /// The trailing comment names a different field; the property name is what gets stored.
-    /// </summary>
-    public string sales_pers // salesPer
+    public string sales_pers // sales_pers
     {
       get { return _sales_pers; }
       set { _sales_pers = value?.Trim(); }
@@ -64,7 +61,7 @@ namespace Mileren.Models
 
     public string site_code { get; set; }
 
-    public string sale_order // order
+    public string sale_order // sale_order
     {
       get;
       set;
@@ -97,7 +94,7 @@ namespace Mileren.Models
     public float order_qty { get; set; } // order_qty
     public string unit { get; set; } // unit
     public float rate { get; set; } // rate
-    public double order_amt { get; set; } // amount
+    public double order_amt { get; set; } // order_amt
 
     public float pend_qty // pend_qty
     {

@@ -47,7 +47,7 @@ namespace Mileren.Models
       set;
     }
 
-    public string tele3 // tel3
+    public string tele3 // tele3
     {
       get;
       set;

@@ -17,7 +17,7 @@ namespace Mileren.Models
     public string Name { get; set; }
     public double OrdQty { get; set; }
     /// <summary>
-    /// The order count is a float, so it can hold counts that come back from SQL aggregates.
+    /// The order count is a float; it is filled from a COUNT aggregate.
     /// </summary>
     public float OrdNo { get; set; }
     public double DispQty { get; set; }
