@@ -45,7 +45,7 @@ namespace Mileren.ViewModel
         {
             // The counter starts from items already marked selected, so a preselected list counts
             // toward the limit.
-            SelectedItemsCounter = lists.Where(x => x.Selected).ToList().Count();
+            SelectedItemsCounter = lists.Count(x => x.Selected);
             // Setting SelectedItem runs HandleSelectedItem; the blank item here is not in Items
             // and has Selected false, so it is counted as one pick before the list is assigned.
             SelectedItem = new ListViewCheckBoxModel();

@@ -126,10 +126,10 @@ namespace Mileren.ViewModels
             ListData.Add(new QaSpecificationModel() { Title = "LOT NUMBER", Description = LotNo, BackColor = BackColorDark, IsNotHeading = true, TitleTextColor = Color.Black, TextColor = Color.Black });
             // Groups rows by tcode, with each group headed by its first row's test name. Groups
             // keep the order in which their tcode first appears.
-            var list = lotNoModels.GroupBy(c => c.tcode).Select(g => new { Item_group = g.Select(x => x.test_name).FirstOrDefault(), GroupedItemsList = g.ToList() });
+            var list = lotNoModels.GroupBy(c => c.tcode).Select(g => new { TestName = g.Select(x => x.test_name).FirstOrDefault(), GroupedItemsList = g.ToList() });
             foreach (var item in list)
             {
-                ListData.Add(new QaSpecificationModel() { Title = item.Item_group, Description = "", BackColor = BackColorDark, IsNotHeading = false, TitleTextColor = Color.Black, TextColor = Color.Black });
+                ListData.Add(new QaSpecificationModel() { Title = item.TestName, Description = "", BackColor = BackColorDark, IsNotHeading = false, TitleTextColor = Color.Black, TextColor = Color.Black });
                 // Rows whose trimmed pcode is "999" get the heading background and black text, so
                 // they stand out within the group.
                 item.GroupedItemsList.Select(x => new QaSpecificationModel() { Title = x.pname, Description = x.pvalue, BackColor = ( (x.pcode != null && x.pcode.Trim().Equals("999"))   ? BackColorDark : BackColorLight), IsNotHeading = true, TitleTextColor = (x.pcode != null && x.pcode.Trim().Equals("999") ? Color.Black : TextColorDefault), TextColor = (x.pcode != null && x.pcode.Trim().Equals("999") ? Color.Black : TextColorDefault) }).ToList().ForEach(ListData.Add);

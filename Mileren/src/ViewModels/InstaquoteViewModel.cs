@@ -47,12 +47,12 @@ namespace Mileren.ViewModels
         void SubscribeSelectProductMessage()
         {
 
-            MessagingCenter.Subscribe<SelectProductMessage>(this, "SelectProductMessage", (sender) =>
+            MessagingCenter.Subscribe<SelectProductMessage>(this, "SelectProductMessage", (message) =>
             {
                 // The chosen names are joined with ", ". getQuote later splits on ',' and trims,
                 // so a product name that contains a comma would be sent as two products.
-                if (sender.SelectedProductList.Count() > 0)
-                    Product = string.Join(", ", sender.SelectedProductList);
+                if (message.SelectedProductList.Count() > 0)
+                    Product = string.Join(", ", message.SelectedProductList);
                 else
                     Product = AppResources.Lbl_SelectProduct;
             });
@@ -114,8 +114,8 @@ namespace Mileren.ViewModels
         }
         void PreparePlyData()
         {
-            // Each of the three lists is reduced to distinct values ordered ordinally. GroupBy
-            // followed by Key works the same as Distinct.
+            // Each of the three lists is reduced to distinct values in the default string order.
+            // GroupBy followed by Key works the same as Distinct.
             PlyList = new ObservableCollection<string>(
                 db.GetItems<Costs>(x => x.ply != null).Select(x => x.ply)
                 .GroupBy(e => e)
@@ -314,8 +314,8 @@ namespace Mileren.ViewModels
 
         public Command SubmitInstaCommand => new Command(async (s) =>
         {
-            // Nothing is sent unless validation passes. destinationType starts as "", and this
-            // file never assigns it.
+            // Nothing is sent unless validation passes. destinationType starts as "" until the
+            // page's predefined or custom radio button sets it.
             if (Validator.validateInsta(Ply, ProductType, Product, destinationType, CustomFreight, CustomDestination, PayTerm, Commission))
             {
                 await getQuote();
@@ -424,7 +424,8 @@ namespace Mileren.ViewModels
                         // selectedFreight, and not Freight, is what getQuote sends as
                         // country_port. The constructor and PrepareFreightData set Freight to the
                         // default and selectedFreight to "", which getQuote also sends as the
-                        // default, until the user picks from the freight sheet.
+                        // default, until the user picks from the freight sheet or the page's
+                        // radio buttons copy Freight in or clear it.
                         selectedFreight = Freight;
                         break;
                 }
@@ -460,10 +461,10 @@ namespace Mileren.ViewModels
 
             var jsonResult = await ApiManager.PostRequestInstaquote("/quote_masters/mobile_add.json", jQuoteMaster);
             // The busy dialog opened above is closed only in PrepareInstaDetailData's finally
-            // block. If the post throws before that point, the dialog stays on screen.
+            // block. If building the request throws before that point, the dialog stays on screen.
             PrepareInstaDetailData(jQuoteMaster, jsonResult);
         }
-        void PrepareInstaDetailData(JObject jsonRequest, JObject jObject)
+        void PrepareInstaDetailData(JObject jsonRequest, JObject quoteResult)
         {
             try
             {
@@ -502,7 +503,7 @@ namespace Mileren.ViewModels
                 lstSpec.Add(new QaSpecificationModel
                 {
                     Title = "Destination",
-                    Description = (string)jObject["freight_destination"],
+                    Description = (string)quoteResult["freight_destination"],
                     BackColor = Color.White,
                     IsNotHeading = true,
                     TitleTextColor = Color.Black,
@@ -528,16 +529,16 @@ namespace Mileren.ViewModels
                         TitleTextColor = Color.Black,
                         TextColor = (Color)Application.Current.Resources["c_dark_gray"]
                     });
-                string currencySymbole = "Rs. ";
+                string currencySymbol = "Rs. ";
                 // Export quotes are priced in $ and show the exchange rate. Every other value of
                 // DomExp falls back to Rs.
                 if (DomExp.Equals(TradeType.EXP.ToString()))
                 {
-                    currencySymbole = "$ ";
+                    currencySymbol = "$ ";
                     lstSpec.Add(new QaSpecificationModel
                     {
                         Title = "Exchange Rate $ 1",
-                        Description = "Rs. " + (string)jObject["curr_rate"],
+                        Description = "Rs. " + (string)quoteResult["curr_rate"],
                         BackColor = Color.White,
                         IsNotHeading = true,
                         TitleTextColor = Color.Black,
@@ -570,17 +571,17 @@ namespace Mileren.ViewModels
                 // server's property order. Even domestic quotes read this key and only swap the
                 // symbol to "Rs. ". If the key is missing, the cast yields null and the next line
                 // throws into the catch below, so no detail screen opens.
-                JObject jOurOffer = (JObject)jObject["product_final_cost_usd"];
+                JObject jOurOffer = (JObject)quoteResult["product_final_cost_usd"];
 
-                IList<string> productItems = jOurOffer.Properties().Select(p => p.Name).ToList<string>();
-                IList<string> productPrices = jOurOffer.Properties().Select(p => (string)p.Value).ToList<string>();
+                IList<string> productItems = jOurOffer.Properties().Select(p => p.Name).ToList();
+                IList<string> productPrices = jOurOffer.Properties().Select(p => (string)p.Value).ToList();
 
                 for (int i = 0; i < productItems.Count; i++)
                 {
                     lstSpec.Add(new QaSpecificationModel
                     {
                         Title = productItems[i],
-                        Description = currencySymbole + productPrices[i] + " per kg.",
+                        Description = currencySymbol + productPrices[i] + " per kg.",
                         BackColor = Color.White,
                         IsNotHeading = true,
                         TitleTextColor = (Color)Application.Current.Resources["c_dark_gray"],

@@ -162,19 +162,19 @@ namespace Mileren.ViewModels
                 JObject param = new JObject();
                 param.Add("User", loginRequestObj);
 
-                bool b = await ApiManager.LoginRequest("/users/mobile_login_1.json", param);
-                if (b)
+                bool loggedIn = await ApiManager.LoginRequest("/users/mobile_login_1.json", param);
+                if (loggedIn)
                 {
-                    NavigateToLoginAsync();
+                    NavigateAfterLoginAsync();
                 }
             }
         }
 
-        private async void NavigateToLoginAsync()
+        private async void NavigateAfterLoginAsync()
         {
             if (!AppSettings.IsFirstLogin(AppSettings.IS_FIRST_LOGIN))
             {
-                //Navigating to ChnagePasswordScreen
+                //Navigating to ChangePasswordScreen
                 App.Current.MainPage = new NavigationPage(new ChangePasswordScreen());
             }
             else

@@ -294,7 +294,7 @@ namespace Mileren.ViewModels
                     SelectedItemListView.FilterType = CurrFilter;
                     if (isCustomer || CurrFilter == ReportFilterType.Customer)
                     {
-                        Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new DetailsScreen(SelectedItemListView));
+                        Application.Current.MainPage.Navigation.PushAsync(new DetailsScreen(SelectedItemListView));
                     }
                     else
                     {
@@ -306,7 +306,7 @@ namespace Mileren.ViewModels
                         {
                             SelectedItemListView.City = ComboSelectedItem.Name;
                         }
-                        Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new OrderSummaryCustomerScreen(SelectedItemListView));
+                        Application.Current.MainPage.Navigation.PushAsync(new OrderSummaryCustomerScreen(SelectedItemListView));
                     }
                 }
             }

@@ -420,10 +420,10 @@ namespace Mileren.ViewModels
 
         private void prepareSpecificationData(string _Product)
         {
-            var query = db.GetItems<Costs>(x => x.ply == Ply && x.group_code == ProductType && x.count_code == _Product).ToList();
+            var rows = db.GetItems<Costs>(x => x.ply == Ply && x.group_code == ProductType && x.count_code == _Product).ToList();
             // With no matching row, an empty Costs is used so every value shows blank instead of
             // failing; with several, the first is taken.
-            Costs row = query.Count > 0 ? query[0] : new Costs();
+            Costs row = rows.Count > 0 ? rows[0] : new Costs();
 
             // Rows with IsNotHeading false are section headings with an empty description and the
             // heading colours; the others are value rows under the preceding heading.
