@@ -11,7 +11,7 @@ namespace Mileren.Pages
     public partial class CertificatesScreen : ContentPage
     {
 
-        IList<CertificateModel> _List;
+        IList<CertificateModel> _certificates;
         /// <summary>
         /// Index of the certificate shown first. Valid values are 0 to 9 for the ten items built
         /// below.
@@ -19,8 +19,8 @@ namespace Mileren.Pages
         public CertificatesScreen(int position = 0)
 		{
 			InitializeComponent ();
-			_List = GenerateModelData();
-			carousel.ItemsSource = _List;
+			_certificates = GenerateModelData();
+			carousel.ItemsSource = _certificates;
 			// Set after ItemsSource so the index refers to the items just assigned.
 			carousel.Position = position;
 		}
@@ -48,10 +48,9 @@ namespace Mileren.Pages
         {
             try
             {
-                var j = e.NewValue;
-                // An index outside _List throws, and the exception is logged below, leaving the
-                // previous title in place.
-                Title = _List[j].Name;
+                // An index outside _certificates throws, and the exception is logged below, leaving
+                // the previous title in place.
+                Title = _certificates[e.NewValue].Name;
             }
             catch (Exception ex)
             {

@@ -92,7 +92,7 @@ namespace Mileren.Pages {
                                 // this path.
                                 await Navigation.PushAsync(new AgeingSummaryCustomerScreen(_SummaryModel));
                             } else {
-                                // Staff without an ERP code get a fresh model whose only setting
+                                // Admins, marketing heads and non-ERP users get a fresh model whose only setting
                                 // is STAGE_1, while the Ageing tile passes null.
                                 SummaryModel summaryModel = new SummaryModel();
                                 summaryModel.ReceivableDueStatus = ReceivableDueStatus.STAGE_1;
@@ -145,11 +145,11 @@ namespace Mileren.Pages {
                     if (_LoginUserType == UserType.CUSTOMER) {
                         // If no row matches, or the query throws, the title keeps the app name set
                         // on the field.
-                        Customer c = db.GetItems<Customer>(x => x.cust_code != null && x.cust_code == _LoginErpCode).FirstOrDefault();
-                        _LoginName = (c != null) ? c.cust_name : _LoginName;
+                        Customer customer = db.GetItems<Customer>(x => x.cust_code != null && x.cust_code == _LoginErpCode).FirstOrDefault();
+                        _LoginName = (customer != null) ? customer.cust_name : _LoginName;
                     } else {
-                        SalesPerson sPerson = db.GetItems<SalesPerson>(x => x.sales_pers != null && x.sales_pers == _LoginErpCode).FirstOrDefault();
-                        _LoginName = (sPerson != null) ? sPerson.sp_name : _LoginName;
+                        SalesPerson salesPerson = db.GetItems<SalesPerson>(x => x.sales_pers != null && x.sales_pers == _LoginErpCode).FirstOrDefault();
+                        _LoginName = (salesPerson != null) ? salesPerson.sp_name : _LoginName;
                     }
 
                 } catch (Exception e) {

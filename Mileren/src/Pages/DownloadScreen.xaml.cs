@@ -143,47 +143,47 @@ namespace Mileren.Pages
         {
             // The body margin and padding are zeroed and the iframe height is 220 to fill the
             // 220-high WebView row in the XAML without scrollbars; change both heights together.
-            string url = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m18!1m12!1m3!1d3735.902324158495!2d78.8319951!3d20.551177000000003!2m3!1f0!2f0!3f0!3m2!1i1024!2i768!4f13.1!3m3!1m2!1s0x3bd37aae0e6d9b17%3A0x64cfa40c03433d69!2sMileren+Industries+Pvt.+Ltd.%2CHinganghat!5e0!3m2!1sen!2sin!4v1471609946924\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
+            string html = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m18!1m12!1m3!1d3735.902324158495!2d78.8319951!3d20.551177000000003!2m3!1f0!2f0!3f0!3m2!1i1024!2i768!4f13.1!3m3!1m2!1s0x3bd37aae0e6d9b17%3A0x64cfa40c03433d69!2sMileren+Industries+Pvt.+Ltd.%2CHinganghat!5e0!3m2!1sen!2sin!4v1471609946924\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
             webViewMap.Source = new HtmlWebViewSource
             {
-                Html = url
+                Html = html
             };
         }
 
         private void setUpWebViewSpinner()
         {
-            string urlSpinner = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!3m2!1sen!2sin!4v1438350079326!6m8!1m7!1snoHjoUMWG5cAAAQqznFXbA!2m2!1d20.532632!2d78.791071!3f269.75!4f8.760000000000005!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
+            string html = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!3m2!1sen!2sin!4v1438350079326!6m8!1m7!1snoHjoUMWG5cAAAQqznFXbA!2m2!1d20.532632!2d78.791071!3f269.75!4f8.760000000000005!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
             webViewStreet1.Source = new HtmlWebViewSource
             {
-                Html = urlSpinner
+                Html = html
             };
         }
 
         private void setUpWebViewWeaving()
         {
-            string urlWeaving = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!3m2!1sen!2sin!4v1438400179080!6m8!1m7!1sFs4oINT26q4AAAQqz_uRlQ!2m2!1d20.534132!2d78.788467!3f276!4f0!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
+            string html = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!3m2!1sen!2sin!4v1438400179080!6m8!1m7!1sFs4oINT26q4AAAQqz_uRlQ!2m2!1d20.534132!2d78.788467!3f276!4f0!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
             webViewStreet2.Source = new HtmlWebViewSource
             {
-                Html = urlWeaving
+                Html = html
             };
         }
 
         private void setUpWebViewProcessing()
         {
-            string urlProcessing = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!4v1498901643411!6m8!1m7!1sF%3A-QTXFFEaMRms%2FWSmHqElpqlI%2FAAAAAAAA3LA%2FhdGfpDtM16MhQe0Kbkx8JIx12QKwa-nxQCLIB!2m2!1d22.7123377886441!2d72.4389344837649!3f0!4f0!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
+            string html = "<body style=\"margin: 0; padding: 0\"><iframe src=\"https://www.google.com/maps/embed?pb=!1m0!4v1498901643411!6m8!1m7!1sF%3A-QTXFFEaMRms%2FWSmHqElpqlI%2FAAAAAAAA3LA%2FhdGfpDtM16MhQe0Kbkx8JIx12QKwa-nxQCLIB!2m2!1d22.7123377886441!2d72.4389344837649!3f0!4f0!5f0.7820865974627469\" width=\"100%\" height=\"220\" frameborder=\"0\" style=\"border:0\" allowfullscreen></iframe></body>";
             webViewStreet3.Source = new HtmlWebViewSource
             {
-                Html = urlProcessing
+                Html = html
             };
         }
 
         private void setUpWebViewYouTube()
         {
             // autoplay=1 asks the player to start the video as soon as the page loads.
-            string urlYouTube = "<body style=\"margin: 0; padding: 0\"><iframe width=\"100%\" height=\"220\" src=\"https://www.youtube.com/embed/x7PCN6CpEpk?autoplay=1\" frameborder=\"0\" allowfullscreen></iframe></body>";
+            string html = "<body style=\"margin: 0; padding: 0\"><iframe width=\"100%\" height=\"220\" src=\"https://www.youtube.com/embed/x7PCN6CpEpk?autoplay=1\" frameborder=\"0\" allowfullscreen></iframe></body>";
             webViewYouTube.Source = new HtmlWebViewSource
             {
-                Html = urlYouTube
+                Html = html
             };
         }
     }

@@ -41,7 +41,7 @@ namespace Mileren.Pages
                 var selectedItem = ( NameValueModel ) e.SelectedItem;
                 // Rows are told apart by their display text, so a brochure whose name equals the
                 // localized stock label opens the stock screen instead of its link.
-                if ( selectedItem.Name == Mileren.Resx.AppResources.Lbl_AvailableStock )
+                if ( selectedItem.Name == AppResources.Lbl_AvailableStock )
                 {
                     // The product line is compared as the enum's string form, so the stored value
                     // must match the DGCSP member name exactly.
@@ -57,8 +57,7 @@ namespace Mileren.Pages
 
                 if ( !String.IsNullOrWhiteSpace( selectedItem.Url ) )
                 {
-                    // Rows with no URL, such as the stock row on other paths, do nothing when
-                    // tapped.
+                    // Brochure rows without a URL do nothing when tapped.
                     openURL( selectedItem.Url );
                 }
             }
@@ -77,7 +76,7 @@ namespace Mileren.Pages
                 {
                     new NameValueModel
                     {
-                        Name = Mileren.Resx.AppResources.Lbl_AvailableStock,
+                        Name = AppResources.Lbl_AvailableStock,
                         Image = "ic_arrow_right.png"
                     },
                 };
@@ -95,9 +94,9 @@ namespace Mileren.Pages
                 var serverBrochures = AppSettings.LoadAppProperty<String>( AppSettings.BROCHURE_PATH );
                 if ( serverBrochures != null )
                 {
-                    var temp = JsonConvert.DeserializeObject<IList<NameValueModel>>( serverBrochures );
+                    var brochures = JsonConvert.DeserializeObject<IList<NameValueModel>>( serverBrochures );
                     // Brochures are appended after the stock row, so it stays first when present.
-                    dataList = UtilsGenerics.AddRange( dataList, temp );
+                    dataList = UtilsGenerics.AddRange( dataList, brochures );
                 }
 
                 // A malformed brochure setting throws before this line, so the list view gets no

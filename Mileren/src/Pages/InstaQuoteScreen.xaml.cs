@@ -9,23 +9,23 @@ namespace Mileren.Pages
 {
     public partial class InstaQuoteScreen : ContentPage
     {
-        InstaQuoteViewModel InstaView;
+        InstaQuoteViewModel viewModel;
 
         public InstaQuoteScreen()
         {
             InitializeComponent();
             // The page keeps this instance so the radio handlers can set its fields directly.
-            this.BindingContext = InstaView = new InstaQuoteViewModel();
+            this.BindingContext = viewModel = new InstaQuoteViewModel();
         }
         private void RadioPreDefined(System.Object sender, System.EventArgs e)
         {
             // Switching to predefined wipes the custom entries so they are not submitted with the
             // predefined freight.
-            InstaView.CustomFreight = "";
-            InstaView.CustomDestination = "";
+            viewModel.CustomFreight = "";
+            viewModel.CustomDestination = "";
 
-            InstaView.selectedFreight = InstaView.Freight;
-            InstaView.destinationType = "predefined";
+            viewModel.selectedFreight = viewModel.Freight;
+            viewModel.destinationType = "predefined";
             showHideDestination(true);
         }
 
@@ -33,9 +33,9 @@ namespace Mileren.Pages
         {
             // Going custom clears the predefined choice, so only one destination type holds a
             // value.
-            InstaView.selectedFreight = "";
+            viewModel.selectedFreight = "";
 
-            InstaView.destinationType = "custom";
+            viewModel.destinationType = "custom";
             showHideDestination(false);
         }
         void showHideDestination(bool isShowPreDefined)
@@ -75,19 +75,19 @@ namespace Mileren.Pages
         private void RB_INR_Clicked(System.Object sender, System.EventArgs e)
         {
             // The INR radio maps to the domestic trade type and the USD radio to export.
-            InstaView.DomExp = TradeType.DOM.ToString();
+            viewModel.DomExp = TradeType.DOM.ToString();
         }
         private void RB_USD_Clicked(System.Object sender, System.EventArgs e)
         {
-            InstaView.DomExp = TradeType.EXP.ToString();
+            viewModel.DomExp = TradeType.EXP.ToString();
         }
         private void RB_Weaving_Clicked(System.Object sender, System.EventArgs e)
         {
-            InstaView.appType = "weaving";
+            viewModel.appType = "weaving";
         }
         private void RB_Knitting_Clicked(System.Object sender, System.EventArgs e)
         {
-            InstaView.appType = "knitting";
+            viewModel.appType = "knitting";
         }
     }
 }

@@ -193,12 +193,12 @@ namespace Mileren.Pages.Other
                     // Children.Add(view, left, top) takes the column first and then the row, so j
                     // is the column and i is the row. Entries fill left to right, then downward: 0
                     // and 1 go in row 0, 2 and 3 in row 1, 4 and 5 in row 2.
-                    gridLayout.Children.Add(GererateAddressGridCell(contact), j, i);
+                    gridLayout.Children.Add(GenerateAddressGridCell(contact), j, i);
                 }
             }
         }
 
-        private Frame GererateAddressGridCell(ContactUs contactUs)
+        private Frame GenerateAddressGridCell(ContactUs contactUs)
         {
             StackLayout contactUsHolderStackLayout = new StackLayout()
             {
@@ -231,44 +231,44 @@ namespace Mileren.Pages.Other
                 TextColor = (Color)Application.Current.Resources["colorPrimaryDark"]
             });
 
-            stackLayoutDetail.Children.Add(GererateRow("location.png", contactUs.Address));
-            stackLayoutDetail.Children.Add(GererateRow("contact.png", contactUs.MobileNo));
+            stackLayoutDetail.Children.Add(GenerateRow("location.png", contactUs.Address));
+            stackLayoutDetail.Children.Add(GenerateRow("contact.png", contactUs.MobileNo));
 
-            // Only the visibility flag is checked here. An entry with an empty EmailId and the
-            // flag left at its default still gets an e-mail row, unless that default is false.
+            // Only the visibility flag is checked here. An entry with an empty EmailId still gets
+            // an e-mail row unless EmailIdIsVisible is set to false.
             if (contactUs.EmailIdIsVisible)
-                stackLayoutDetail.Children.Add(GererateRow("email.png", contactUs.EmailId));
+                stackLayoutDetail.Children.Add(GenerateRow("email.png", contactUs.EmailId));
 
             contactUsHolderStackLayout.Children.Add(stackLayoutHeader);
             contactUsHolderStackLayout.Children.Add(stackLayoutDetail);
 
-            Frame ViewForButton = new Frame();
-            // Here the lookup is cast with "as", so a missing or non-Style value would need to
-            // yield null rather than throw for the frame to keep its default look.
-            ViewForButton.Style = Application.Current.Resources["CardViewStyleNoMargin"] as Style;
-            ViewForButton.Content = contactUsHolderStackLayout;
-            return ViewForButton;
+            Frame card = new Frame();
+            // Here the lookup is cast with "as", so a non-Style value leaves the frame its default
+            // look; a missing key still throws.
+            card.Style = Application.Current.Resources["CardViewStyleNoMargin"] as Style;
+            card.Content = contactUsHolderStackLayout;
+            return card;
         }
 
-        private StackLayout GererateRow(string image, string text)
+        private StackLayout GenerateRow(string image, string text)
         {
-            StackLayout stackLayoutCompany = new StackLayout()
+            StackLayout row = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal
             };
-            stackLayoutCompany.Children.Add(new Image
+            row.Children.Add(new Image
             {
                 Source = image,
                 Style = Application.Current.Resources["ImageStyleContactUs"] as Style,
             });
 
-            stackLayoutCompany.Children.Add(new Label
+            row.Children.Add(new Label
             {
                 Text = text,
                 Style = Application.Current.Resources["LabelStyleContactUsDefault"] as Style
             });
 
-            return stackLayoutCompany;
+            return row;
         }
     }
 }

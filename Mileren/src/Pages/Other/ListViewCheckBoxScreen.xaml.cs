@@ -14,11 +14,11 @@ namespace Mileren.Pages.Other {
         /// Items from this view model is the unfiltered source that every search re-filters;
         /// filtering never modifies it.
         /// </summary>
-        private ListViewCheckBoxViewModel testList;
+        private ListViewCheckBoxViewModel viewModel;
 
         public ListViewCheckBoxScreen(IList<ListViewCheckBoxModel> lists) {
             InitializeComponent();
-            BindingContext = testList = new ListViewCheckBoxViewModel(lists);
+            BindingContext = viewModel = new ListViewCheckBoxViewModel(lists);
             // Clearing the selection at once keeps a tapped row from staying highlighted and lets
             // the same row fire ItemSelected again.
             listView.ItemSelected += (sender, e) => {
@@ -29,10 +29,10 @@ namespace Mileren.Pages.Other {
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e) {
             listView.BeginRefresh();
             if (string.IsNullOrWhiteSpace(e.NewTextValue)) {
-                listView.ItemsSource = testList.Items;
+                listView.ItemsSource = viewModel.Items;
             } else {
                 // Case is ignored by lowering both sides.
-                listView.ItemsSource = testList.Items.Where(i => i.DisplayName.ToLower().Contains(e.NewTextValue.ToLower()));
+                listView.ItemsSource = viewModel.Items.Where(i => i.DisplayName.ToLower().Contains(e.NewTextValue.ToLower()));
             }
             listView.EndRefresh();
         }

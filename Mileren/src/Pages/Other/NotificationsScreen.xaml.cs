@@ -86,8 +86,7 @@ namespace Mileren.Pages.Other
             // calendar days: created at 23:00 yesterday, viewed at 08:00 today gives 9 hours, 0
             // days, labelled "Today". A created time after StartDateTime gives a negative span, so
             // the label reads like "-1 days ago".
-            var span1 = StartDateTime - EndDateTime;
-            var totalDaysDifference = span1.Days;
+            var totalDaysDifference = (StartDateTime - EndDateTime).Days;
             switch(totalDaysDifference)
             {
                 case 0:

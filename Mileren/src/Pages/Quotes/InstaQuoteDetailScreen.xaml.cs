@@ -37,8 +37,7 @@ namespace Mileren.Pages.Quotes
             Lbl_Name.Text = GetLoggedInName();
             // The date comes from the device clock in day/month/year order and is not refreshed
             // while the page stays open.
-            string date = DateTime.Now.ToString("dd/MM/yyyy");
-            Lbl_Date.Text = "Date : " + date;
+            Lbl_Date.Text = "Date : " + DateTime.Now.ToString("dd/MM/yyyy");
 
             listView.ItemsSource = data;
 
@@ -71,36 +70,36 @@ namespace Mileren.Pages.Quotes
 
         private string GetLoggedInName()
         {
-            var ERP_CODE = AppSettings.GetErpCode();
+            var erpCode = AppSettings.GetErpCode();
             var userType = AppSettings.GetUserType();
 
             // This is the fallback when the role matches no case or a lookup throws, so the header
             // never shows the XAML placeholder "Dear Admin," by mistake.
-            var userName = "Dear ,";
+            var greeting = "Dear ,";
 
             try
             {
                 switch (userType)
                 {
                     case UserType.ADMIN:
-                        userName = "Dear Admin,";
+                        greeting = "Dear Admin,";
                         break;
                     case UserType.MARKETING_HEAD:
-                        userName = "Dear Marketing Head " + AppSettings.GetUsername() + ",";
+                        greeting = "Dear Marketing Head " + AppSettings.GetUsername() + ",";
                         break;
                     case UserType.SALES_PERSON:
                     case UserType.SALES_PERSON1:
                     case UserType.SALES_PERSON2:
-                        // FirstOrDefault yields null when no local row matches ERP_CODE, and
+                        // FirstOrDefault yields null when no local row matches erpCode, and
                         // concatenation turns null into an empty string. The greeting then reads
                         // "Dear ,".
-                        userName = "Dear " + db.GetItems<SalesPerson>(x => x.sales_pers == ERP_CODE).Select(x => x.sp_name).FirstOrDefault() + ",";
+                        greeting = "Dear " + db.GetItems<SalesPerson>(x => x.sales_pers == erpCode).Select(x => x.sp_name).FirstOrDefault() + ",";
                         break;
                     case UserType.CUSTOMER:
-                        userName = "Dear " + db.GetItems<Customer>(x => x.cust_code == ERP_CODE).Select(x => x.cust_name).FirstOrDefault() + ",";
+                        greeting = "Dear " + db.GetItems<Customer>(x => x.cust_code == erpCode).Select(x => x.cust_name).FirstOrDefault() + ",";
                         break;
                     case UserType.NON_ERP:
-                        userName = "Dear " + AppSettings.LoadAppProperty<string>(AppSettings.COMPANY) + ",";
+                        greeting = "Dear " + AppSettings.LoadAppProperty<string>(AppSettings.COMPANY) + ",";
                         break;
                 }
             }
@@ -109,16 +108,16 @@ namespace Mileren.Pages.Quotes
                 Mileren.Other.UtilsExceptionLogger.LogException(ex);
             }
 
-            return userName;
+            return greeting;
         }
         #endregion Private Methods
 
         #region Events 
 
         /// <summary>
-        /// First tap only downloads and stores the PDF path. Sharing happens on a later tap,
-        /// because the else branch runs only once FilePath is set. If the download returns null or
-        /// whitespace, the next tap downloads again instead of sharing.
+        /// The first tap downloads the PDF, which DownloadSharePdf shares, and stores its path; later
+        /// taps share the stored file. If the download returns null or whitespace, the next tap
+        /// downloads again.
         /// </summary>
         private async void ToolbarItem_Clicked(object sender, EventArgs e)
         {

@@ -39,8 +39,8 @@ namespace Mileren.Pages.Quotes
         {
             if (string.IsNullOrWhiteSpace(FilePath))
             {
-                // The first tap only downloads and stores the path; sharing needs a second tap,
-                // because every later tap shares the stored file instead of downloading again.
+                // The first tap downloads the PDF, which DownloadSharePdf shares, and stores its
+                // path; every later tap shares the stored file instead of downloading again.
                 FilePath = await ApiManager.DownloadSharePdf("/quote_masters/generate_specification_pdf.json",
                     "QA_Specification.pdf", new JObject(new JProperty("QuoteMaster", new JObject(
                         new JProperty("ply", ply),

@@ -1,18 +1,22 @@
+using Mileren.Enums;
+using Mileren.Models;
+using Mileren.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Mileren.Pages.Reports {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class DetailsScreen : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DetailsScreen : ContentPage {
         
         /// <summary>
         /// The pending order lines behind one customer row of the pending-orders report.
         /// </summary>
-        public DetailsScreen(Mileren.Models.SummaryModel summaryModel) {
-            this.InitializeComponent();
-            summaryModel.syncType = Mileren.Enums.SyncType.ORDER;
-            BindingContext = new Mileren.ViewModels.DetailsViewModel(summaryModel);
+        public DetailsScreen(SummaryModel summaryModel) {
+            InitializeComponent();
+            summaryModel.syncType = SyncType.ORDER;
+            BindingContext = new DetailsViewModel(summaryModel);
             listView.ItemSelected += OnItemSelected;
         }
         void OnItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -49,7 +49,7 @@ namespace Mileren.Pages.Reports
             model.FilterType = listData.CurrFilter;
 
             if (listData.isCustomer || listData.CurrFilter == ReportFilterType.Customer)
-                Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new DetailsScreen(model));
+                Application.Current.MainPage.Navigation.PushAsync(new DetailsScreen(model));
             else
             {
                 if (listData.CurrFilter == ReportFilterType.Product)
@@ -57,7 +57,7 @@ namespace Mileren.Pages.Reports
                 else if (listData.CurrFilter == ReportFilterType.City)
                     model.City = listData.ComboSelectedItem.Name;
 
-                Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new OrderSummaryCustomerScreen(model));
+                Application.Current.MainPage.Navigation.PushAsync(new OrderSummaryCustomerScreen(model));
             }
 
             // Clearing the selection lets the same row be tapped again; it re-raises ItemSelected

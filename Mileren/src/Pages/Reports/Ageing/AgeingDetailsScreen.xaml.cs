@@ -1,17 +1,21 @@
+using Mileren.Enums;
+using Mileren.Models;
+using Mileren.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Mileren.Pages.Reports.Ageing {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class AgeingDetailsScreen : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AgeingDetailsScreen : ContentPage {
         
-        public AgeingDetailsScreen(Mileren.Models.SummaryModel summaryModel) {
-            this.InitializeComponent();
+        public AgeingDetailsScreen(SummaryModel summaryModel) {
+            InitializeComponent();
             // syncType is set to AGEING before the view model is built from summaryModel, so the
             // caller's model is changed too and must not be shared with another report type.
-            summaryModel.syncType = Mileren.Enums.SyncType.AGEING;
-            BindingContext =new Mileren.ViewModels.DetailsViewModel(summaryModel);
+            summaryModel.syncType = SyncType.AGEING;
+            BindingContext =new DetailsViewModel(summaryModel);
             // Manually added event handler ItemSelected.
             listView.ItemSelected += OnItemSelected;
         }

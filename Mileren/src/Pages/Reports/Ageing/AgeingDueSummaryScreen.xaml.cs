@@ -35,19 +35,19 @@ namespace Mileren.Pages.Reports.Ageing
             //ItemSelected
             if (e.SelectedItem == null) return;
 
-            var _obj = e.SelectedItem as SummaryModel;
-            _obj.FilterType = this.listData.CurrFilter;
-            _obj.DueDate = this.listData.summaryModel.DueDate;
+            var row = e.SelectedItem as SummaryModel;
+            row.FilterType = this.listData.CurrFilter;
+            row.DueDate = this.listData.summaryModel.DueDate;
                                    // Rows drilled from this screen are always marked STAGE_3,
                                    // whatever stage the parent summary had.
-                                   _obj.ReceivableDueStatus = ReceivableDueStatus.STAGE_3;
+                                   row.ReceivableDueStatus = ReceivableDueStatus.STAGE_3;
 
             if (this.listData.CurrFilter == ReportFilterType.Product)
-                _obj.ProductLine = this.listData.summaryModel.ComboSelectedItem.Name;
+                row.ProductLine = this.listData.summaryModel.ComboSelectedItem.Name;
             else if (this.listData.CurrFilter == ReportFilterType.City)
-                _obj.City = this.listData.summaryModel.ComboSelectedItem.Name;
+                row.City = this.listData.summaryModel.ComboSelectedItem.Name;
 
-            Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(_obj));
+            Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(row));
             listView.SelectedItem = null;
         }
 

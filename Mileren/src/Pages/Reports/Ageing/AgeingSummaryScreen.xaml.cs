@@ -41,41 +41,41 @@ namespace Mileren.Pages.Reports.Ageing
             if (e.SelectedItem == null) return;
 
             // The row is mutated in place, so the filter fields stay on the item in SummaryData.
-            var temp = e.SelectedItem as SummaryModel;
-            temp.FilterType = listData.CurrFilter;
-            temp.ComboSelectedItem = listData.ComboSelectedItem;
+            var row = e.SelectedItem as SummaryModel;
+            row.FilterType = listData.CurrFilter;
+            row.ComboSelectedItem = listData.ComboSelectedItem;
 
             // Stage 1 drills into stage 2: the tapped row's Name becomes its DueDate, and the
             // customer filter picks the customer screen over the due-date screen.
             if (listData.summaryModel != null && listData.summaryModel.ReceivableDueStatus == ReceivableDueStatus.STAGE_1)
             {
-                temp.ReceivableDueStatus = ReceivableDueStatus.STAGE_2;
-                temp.DueDate = temp.Name;
+                row.ReceivableDueStatus = ReceivableDueStatus.STAGE_2;
+                row.DueDate = row.Name;
 
                 // The selected combo item's Name narrows the next screen to that product line or
                 // city; ComboSelectedItem must be set whenever one of these filters is active.
                 if (listData.CurrFilter == ReportFilterType.Product)
-                    temp.ProductLine = listData.ComboSelectedItem.Name;
+                    row.ProductLine = listData.ComboSelectedItem.Name;
                 else if (listData.CurrFilter == ReportFilterType.City)
-                    temp.City = listData.ComboSelectedItem.Name;
+                    row.City = listData.ComboSelectedItem.Name;
 
                 if (listData.CurrFilter == ReportFilterType.Customer)
-                    Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(temp));
+                    Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(row));
                 else
-                    Application.Current.MainPage.Navigation.PushAsync(new AgeingDueSummaryScreen(temp));
+                    Application.Current.MainPage.Navigation.PushAsync(new AgeingDueSummaryScreen(row));
             }
             else if (listData.isCustomer || listData.CurrFilter == ReportFilterType.Customer)
             {
-                Application.Current.MainPage.Navigation.PushAsync(new AgeingDetailsScreen(temp));
+                Application.Current.MainPage.Navigation.PushAsync(new AgeingDetailsScreen(row));
             }
             else
             {
                 if (listData.CurrFilter == ReportFilterType.Product)
-                    temp.ProductLine = listData.ComboSelectedItem.Name;
+                    row.ProductLine = listData.ComboSelectedItem.Name;
                 else if (listData.CurrFilter == ReportFilterType.City)
-                    temp.City = listData.ComboSelectedItem.Name;
+                    row.City = listData.ComboSelectedItem.Name;
 
-                Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(temp));
+                Application.Current.MainPage.Navigation.PushAsync(new AgeingSummaryCustomerScreen(row));
             }
 
             // Clearing the selection lets the same row be tapped again; ItemSelected fires again

@@ -1,14 +1,18 @@
 using System;
+using Mileren.Enums;
+using Mileren.Models;
 using Mileren.Other;
 using Mileren.Resx;
+using Mileren.ViewModels;
 using Mileren.WebService;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Mileren.Pages.Reports.Dispatches {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class DispatcheDetailsScreen : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DispatcheDetailsScreen : ContentPage {
         
         bool IsOpeningLot = false;
 
@@ -16,10 +20,10 @@ namespace Mileren.Pages.Reports.Dispatches {
         /// The dispatch lines behind one customer row of the dispatches report; a line's lot
         /// number opens that lot's quality certificate.
         /// </summary>
-        public DispatcheDetailsScreen(Mileren.Models.SummaryModel summaryModel) {
-            this.InitializeComponent();
-            summaryModel.syncType = Mileren.Enums.SyncType.DISPATCHES;
-            BindingContext = new Mileren.ViewModels.DetailsViewModel(summaryModel);
+        public DispatcheDetailsScreen(SummaryModel summaryModel) {
+            InitializeComponent();
+            summaryModel.syncType = SyncType.DISPATCHES;
+            BindingContext = new DetailsViewModel(summaryModel);
             listView.ItemSelected += OnItemSelected;
         }
         void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -29,19 +33,19 @@ namespace Mileren.Pages.Reports.Dispatches {
                 return;
             }
             listView.SelectedItem = null;
-            OpenQualityCertificate(e.SelectedItem as Mileren.Models.Dispatches);
+            OpenQualityCertificate(e.SelectedItem as Models.Dispatches);
         }
 
         void LotNo_Tapped(object sender, EventArgs e)
         {
-            OpenQualityCertificate((sender as BindableObject)?.BindingContext as Mileren.Models.Dispatches);
+            OpenQualityCertificate((sender as BindableObject)?.BindingContext as Models.Dispatches);
         }
 
         /// <summary>
         /// Fetches the lot's QC results and shows them; a line without a lot does nothing. A tap
         /// while a lot is loading is ignored.
         /// </summary>
-        async void OpenQualityCertificate(Mileren.Models.Dispatches dispatch)
+        async void OpenQualityCertificate(Models.Dispatches dispatch)
         {
             if (dispatch == null || string.IsNullOrWhiteSpace(dispatch.lot_no) || IsOpeningLot)
             {

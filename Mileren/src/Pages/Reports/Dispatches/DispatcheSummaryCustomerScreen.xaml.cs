@@ -23,14 +23,14 @@ namespace Mileren.Pages.Reports.Dispatches
         void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem == null) return;
-            var obj = e.SelectedItem as SummaryModel;
-            obj.FilterType = listData.CurrFilter;
+            var row = e.SelectedItem as SummaryModel;
+            row.FilterType = listData.CurrFilter;
 
             // Details open only in customer mode or under the Customer filter; other taps just
             // stamp the filter and clear the selection.
             if (listData.isCustomer || listData.CurrFilter == ReportFilterType.Customer)
             {
-                Application.Current.MainPage.Navigation.PushAsync(new DispatcheDetailsScreen(obj));
+                Application.Current.MainPage.Navigation.PushAsync(new DispatcheDetailsScreen(row));
             }
             // Clearing the selection lets the same row be tapped again; this handler re-enters
             // with a null item, which the guard at the top ignores.

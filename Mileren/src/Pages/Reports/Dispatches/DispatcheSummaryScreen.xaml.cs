@@ -40,7 +40,7 @@ namespace Mileren.Pages.Reports.Dispatches
                 return;
             }
 
-            var model = (e.SelectedItem) as Models.SummaryModel;
+            var model = (e.SelectedItem) as SummaryModel;
             // The current filter is copied onto the model before any navigation, so the next
             // screen knows how the row was grouped.
             model.FilterType = listData.CurrFilter;
