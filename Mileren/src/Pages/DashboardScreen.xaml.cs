@@ -92,8 +92,8 @@ namespace Mileren.Pages {
                                 // this path.
                                 await Navigation.PushAsync(new AgeingSummaryCustomerScreen(_SummaryModel));
                             } else {
-                                // Admins, marketing heads and non-ERP users get a fresh model whose only setting
-                                // is STAGE_1, while the Ageing tile passes null.
+                                // Admins, marketing heads and non-ERP users get a fresh model whose
+                                // only setting is STAGE_1, while the Ageing tile passes null.
                                 SummaryModel summaryModel = new SummaryModel();
                                 summaryModel.ReceivableDueStatus = ReceivableDueStatus.STAGE_1;
                                 await Navigation.PushAsync(new AgeingSummaryScreen(summaryModel));
